@@ -1,0 +1,132 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Web;
+
+using Studio.Text;
+
+namespace Studio.Diagnostic
+{
+    /// <summary>
+    /// Writes exception details to an appended text file and to the Windows event log.
+    /// </summary>
+    public class ErrorLog
+    {
+        /// <summary>
+        /// The file is written first; WriteFileLog swallows its own errors, so the event log write
+        /// is still attempted, and any exception from it reaches the caller.
+        /// </summary>
+        public static void WriteBothLog(string logPath, Exception exception, string applicationName, string Url)
+        {
+            WriteFileLog(logPath, exception, applicationName, Url);
+            WriteSystemLog(exception, applicationName, Url);
+        }
+
+        /// <summary>
+        /// Every failure here, including an unopenable path, is swallowed so that error logging
+        /// never throws back into the error handler.
+        /// </summary>
+        public static void WriteFileLog(string logPath, Exception exception, string applicationName, string Url)
+        {
+            try
+            {
+                Exception x = exception;
+                // The true argument opens the file in append mode, so earlier entries are kept.
+                TextWriter errorLog = new StreamWriter(logPath, true);
+                errorLog.WriteLine();
+                errorLog.WriteLine("-- data: " + DateTime.Now.ToString() + " -- aplikacja: " + applicationName + " -- typ: " + x.GetType().ToString() + " -- url: " + Url + " --");
+                errorLog.WriteLine();
+                __WriteError(x, errorLog);
+                if (StringManipulation.IsSet(x.InnerException))
+                {
+                    errorLog.WriteLine();
+                    errorLog.WriteLine("+++ InnerException +++");
+                    __WriteError(x.InnerException, errorLog);
+                    errorLog.WriteLine();
+                    errorLog.WriteLine("++++++");
+                }
+                // GetBaseException returns the innermost exception; with no inner exception it
+                // returns x itself, so x's details are written a second time.
+                Exception baseException = x.GetBaseException();
+                if (StringManipulation.IsSet(baseException))
+                {
+                    errorLog.WriteLine();
+                    errorLog.WriteLine("+++ BaseException +++");
+                    __WriteError(baseException, errorLog);
+                    errorLog.WriteLine();
+                    errorLog.WriteLine("++++++");
+                }
+                errorLog.WriteLine();
+                errorLog.WriteLine("---------------------------------------------------------------------------------------------------------------------------------------");
+                errorLog.WriteLine();
+                errorLog.Close();
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Obsługa logowanie błędów załogowanych na Global.asax - zdażenie: Application_Error
+        /// </summary>
+        /// <param name="exception">złapany w zdarzenie Error aktualnej strony błąd</param>
+        /// <param name="applicationName">nazwa aplikacji</param>
+        /// <param name="Url">strona na ktorej wystąpił błąd</param>
+        public static void WriteSystemLog(Exception exception, string applicationName, string Url)
+        {
+            // Expects an exception that has actually been thrown: StackTrace and TargetSite are
+            // null otherwise, and calling ToString on them throws.
+            Exception x = exception;
+            string message = "Błąd przechwycony w zdażeniu Application_Error "
+                + "\nBłąd w: " + Url
+                + "\nTreść błędu: " + x.Message.ToString()
+                + "\nZrzut stosu: " + x.StackTrace.ToString()
+                + "\nStrona Docelowa: " + x.TargetSite.ToString();
+            // applicationName is used as the event log source name.
+            EventLog.WriteEntry(applicationName, message, EventLogEntryType.Error);
+        }
+
+        private static void __WriteError(Exception exception, TextWriter errorLog)
+        {
+            var x = exception;
+            errorLog.Write("Treść błędu: " + x.Message);
+            errorLog.WriteLine();
+            errorLog.Write("Źródło błędu: " + x.Source);
+            errorLog.WriteLine();
+            // HttpContext.Current is null outside a request, e.g. on a background thread, so the
+            // user agent line is written only when a request is present.
+            if (StringManipulation.IsSet(HttpContext.Current) && StringManipulation.IsSet(HttpContext.Current.Request) && !String.IsNullOrEmpty(HttpContext.Current.Request.UserAgent))
+            {
+                errorLog.Write("Pzzeglądarka: " + HttpContext.Current.Request.UserAgent);
+                errorLog.WriteLine();
+            }
+            errorLog.WriteLine("### Zrzut stosu ###");
+            errorLog.Write(x.StackTrace);
+            errorLog.WriteLine();
+            errorLog.WriteLine("######");
+            errorLog.WriteLine();
+            errorLog.Write("Metoda wywołujaca błąd: " + x.TargetSite.ToString());
+            if (StringManipulation.IsSet(x.Data) && x.Data.Count > 0)
+            {
+                errorLog.WriteLine();
+                errorLog.WriteLine("### Dodatkowe atrybuty");
+                foreach (DictionaryEntry d in x.Data)
+                {
+                    // Per-entry try, so an entry with a null key or value logs INNER ERROR and the
+                    // rest of the entries are still written.
+                    try
+                    {
+                        errorLog.WriteLine(d.Key.ToString() + ": " + d.Value.ToString());
+                    }
+                    catch (Exception e)
+                    {
+                        errorLog.WriteLine("INNER ERROR: " + e.Message);
+                    }
+                }
+                errorLog.WriteLine();
+                errorLog.WriteLine("### Zrzut stosu ###");
+            }
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using Studio.Drawing;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+namespace Studio.Text.Encoding.ASCII
+{
+    /// <summary>
+    /// Dekoder kodu Aztec. Pozwala odczytać zawartość pliku obrazu zawierającego kod Aztec.
+    /// </summary>
+    public class AztecDecoder
+    {
+        public enum DecoderType
+        {
+            SwiftDecoder
+        }
+        public DecoderType Decoder {
+            get {
+                return DecoderType.SwiftDecoder;
+            }
+        }
+        public SwiftDecoderResult Decode(string fileImagePath)
+        {
+            if (!File.Exists(fileImagePath))
+                throw new FileNotFoundException();
+            Bitmap img = new Bitmap(fileImagePath);
+            return Decode(img);
+        }
+        /// <summary>
+        /// Accepts only 8-bit indexed or 24-bit RGB bitmaps. A 24-bit image is first turned into an
+        /// 8-bit grayscale copy; any other format throws.
+        /// </summary>
+        public SwiftDecoderResult Decode(Bitmap image)
+        {
+            if (image == null)
+                throw new ArgumentNullException("image");
+            if (image.PixelFormat == PixelFormat.Format8bppIndexed) {
+            } else if (image.PixelFormat == PixelFormat.Format24bppRgb) { // jeżeli plik jest 24 bitowy to należy przekonwertować go na 8 bitowy
+                BitmapConverter converter = new BitmapConverter();
+                image = converter.ConvertToGrayScale8bppFormat(image);
+            } else {
+                throw new ApplicationException("Obsługiwane są tylko obrazki w formacie 8 bit i 24 bit.");
+            }
+            int won = SwiftDecoder.Create();
+            if (won != 1)
+                throw new ApplicationException("Nie można utworzyć obiektu biblioteki do dekodowania.");
+            // Results arrive through the static callback, so the list is replaced before each
+            // decode and gains one byte array per callback call.
+            __decodeResult = new List<byte[]>();
+            // ustalenie parametrów obrazu
+            Rectangle imgBounds = new Rectangle(0, 0, image.Width, image.Height);
+            BitmapData imgData = image.LockBits(imgBounds, ImageLockMode.ReadOnly, image.PixelFormat);
+            // The decoder gets the raw address of the locked pixels, so the bits must stay locked
+            // until decoding ends.
+            SwiftDecoder.Set(won, 1073758212u, imgData.Scan0);
+            SwiftDecoder.Set(won, 1073758213u, imgData.Width);
+            SwiftDecoder.Set(won, 1073758210u, imgData.Stride);
+            SwiftDecoder.Set(won, 1073758209u, imgData.Height);
+            // ustawienie callback odbioru wyniku
+            SwiftDecoder.Callback cbpFunc = new SwiftDecoder.Callback(__DecodeResultCallback);
+            SwiftDecoder.Set(won, 1073754113u, cbpFunc);
+            // ustawienie odbioru wyniku poprzez callback
+            SwiftDecoder.Set(won, 1073811969u, 1);
+            // wykonanie dekodowania
+            SwiftDecoder.Decode(won);
+            // For that reason Destroy and UnlockBits come only after Decode. The library's last
+            // error is read afterwards.
+            SwiftDecoder.Destroy(won);
+            image.UnlockBits(imgData);
+            image.Dispose();
+            SwiftDecoderError error = this.__GetLastSDError();
+            if (error != null)
+                throw new ApplicationException(error.GetSD_ErrorString());
+            return new SwiftDecoderResult(__decodeResult);
+        }
+        private SwiftDecoderError __GetLastSDError()
+        {
+            int errID = SwiftDecoder.GetLastError();
+            if (errID > 0) {
+                SwiftDecoderError.ErrorList errItem = SwiftDecoderError.ErrorList.ERR_SUCCESS;
+                // Enum.Parse accepts the numeric text even for a code the enum does not name. Only
+                // a positive value is reported as an error.
+                errItem = (SwiftDecoderError.ErrorList)Enum.Parse(errItem.GetType(), errID.ToString());
+                if ((int)errItem > 0)
+                    return new SwiftDecoderError(errItem);
+            }
+            return null;
+        }
+        static List<Byte[]> __decodeResult;
+        private static void __DecodeResultCallback(int handle)
+        {
+            int buffLen = 0; // odczyt długości odczytanego ciągu
+            // The length is read first so the buffer can be sized exactly before the bytes are
+            // copied into it.
+            SwiftDecoder.Get(handle, 1073770500u, out buffLen);
+            Byte[] buff = new Byte[buffLen];
+            SwiftDecoder.Get(handle, 2147512327u, buff);  // pobranie odczytanego ciągu
+            // pobieramy kod znakow z tablicy kodu
+            __decodeResult.Add(buff);
+        }
+    }
+}
