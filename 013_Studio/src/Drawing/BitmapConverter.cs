@@ -114,7 +114,7 @@ namespace Studio.Drawing
         /// <param name="height">Wysokość obrazka (pixele)</param>
         private void ReadBmpData(BitmapData bmpDataSource, byte[] buffer, int pixelSize, int width, int height)
         {
-            int startOfDataPointer = bmpDataSource.Scan0.ToInt32();
+            long startOfDataPointer = bmpDataSource.Scan0.ToInt64();
 
             for (int i = 0; i < height; i++)
             {
@@ -131,7 +131,7 @@ namespace Studio.Drawing
         /// <param name="imageWidth">Szerkość obrazka (pikselu)</param>
         /// <param name="imageHeight">Wysokość obrazka (pixelu)</param>
         private void WriteBmpData(BitmapData bmpDataDest, byte[] destBuffer, int imageWidth, int imageHeight) {
-            int startOfDataPointer = bmpDataDest.Scan0.ToInt32();
+            long startOfDataPointer = bmpDataDest.Scan0.ToInt64();
 
             for (int i = 0; i < imageHeight; i++) {
                 IntPtr dataTo = new IntPtr(startOfDataPointer + Convert.ToInt32(i * bmpDataDest.Stride));

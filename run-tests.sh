@@ -1,0 +1,23 @@
+#!/usr/bin/env bash
+# Builds the native stand-ins and every part, then runs the xunit tests under Mono (with Xvfb for forms).
+# Ends with the line "N passed, N failed".
+set -uo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all LANG=pl_PL.UTF-8 LC_ALL=pl_PL.UTF-8
+make -s -C stubs || exit 1
+dotnet build Cacadu.slnx -nologo -v q || exit 1
+if [ -z "${DISPLAY:-}" ]; then
+  Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
+  XVFB=$!
+  export DISPLAY=:97
+  trap 'kill $XVFB 2>/dev/null' EXIT
+fi
+RUNNER=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+mono "$RUNNER" tests/bin/Tests.dll -noshadow -parallel none "$@" 2>&1 | tee /tmp/xunit.log
+status=${PIPESTATUS[0]}
+total=$(grep -o 'Total: [0-9]*' /tmp/xunit.log | tail -1 | grep -o '[0-9]*')
+failed=$(( $(grep -o 'Errors: [0-9]*' /tmp/xunit.log | tail -1 | grep -o '[0-9]*' || echo 1) + $(grep -o 'Failed: [0-9]*' /tmp/xunit.log | tail -1 | grep -o '[0-9]*' || echo 1) ))
+skipped=$(grep -o 'Skipped: [0-9]*' /tmp/xunit.log | tail -1 | grep -o '[0-9]*' || echo 0)
+[ -n "$total" ] || { echo "0 passed, 1 failed"; exit 1; }
+echo "$(( total - failed - skipped )) passed, $failed failed"
+[ "$status" -eq 0 ] && [ "$failed" -eq 0 ]

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using Studio.Converter;
+using Studio.Data.MySql;
+using Studio.Diagnostic;
+using Studio.Drawing;
+using Studio.Security.Cryptography;
+using Studio.Text;
+using Studio.Text.Html;
+using Xunit;
+
+namespace Tests
+{
+    public class StudioTests
+    {
+        [Fact]
+        public void ArabicToRoman_CoversItsRange()
+        {
+            Assert.Equal("MCMXCIV", NumericConversion.ArabicToRoman(1994));
+            Assert.Equal("MMMMMMMMMCMXCIX", NumericConversion.ArabicToRoman(9999));
+            Assert.Equal(string.Empty, NumericConversion.ArabicToRoman(0));
+            Assert.Null(NumericConversion.ArabicToRoman(10000));
+        }
+
+        [Fact]
+        public void Ascii_RoundTripsAndSkipsBadCodes()
+        {
+            Assert.Equal("65-108-97", ASCII.EncodeASCIIString("Ala"));
+            Assert.Equal("65;108", ASCII.EncodeASCIIString("Al", ";"));
+            Assert.Equal("Ala", ASCII.DecodeASCIIString("65-108-97"));
+            Assert.Equal("Aa", ASCII.DecodeASCIIString("65-x-97"));
+            Assert.Equal(string.Empty, ASCII.DecodeASCIIString(null));
+        }
+
+        [Fact]
+        public void DataManager_BuildsQueriesWithItsLimitRules()
+        {
+            Assert.Equal("SELECT a FROM t WHERE x=1 ORDER BY a GROUP BY a LIMIT 2,5", DataManager.Select("t", "a", "x=1", "a", 5, 2, "a"));
+            Assert.Equal("SELECT * FROM t LIMIT 5", DataManager.Query("t", "", "", 5, 6));
+            Assert.Equal("SELECT * FROM t", DataManager.Query("t"));
+            Assert.Equal("INSERT INTO t (a) VALUES (1)", DataManager.Insert("t", "a", "1"));
+            Assert.Equal("INSERT INTO t", DataManager.Insert("t", "a", ""));
+            Assert.Equal("UPDATE t SET a=1 WHERE b=2", DataManager.Update("t", "a=1", "b=2"));
+            Assert.Equal("DELETE FROM t", DataManager.Delete("t", null));
+        }
+
+        [Fact]
+        public void ErrorLog_AppendsExceptionWithInnerAndData()
+        {
+            string path = Path.GetTempFileName();
+            Exception thrown;
+            try
+            {
+                try { throw new ArgumentException("wewn"); }
+                catch (Exception inner) { throw new InvalidOperationException("zewn", inner); }
+            }
+            catch (Exception e) { thrown = e; }
+            thrown.Data["klucz"] = "wartosc";
+            ErrorLog.WriteFileLog(path, thrown, "apka", "http://x");
+            ErrorLog.WriteFileLog(path, thrown, "apka", "http://x");
+            string text = File.ReadAllText(path);
+            Assert.Contains("aplikacja: apka -- typ: System.InvalidOperationException -- url: http://x", text);
+            Assert.Contains("+++ InnerException +++", text);
+            Assert.Contains("Treść błędu: wewn", text);
+            Assert.Contains("klucz: wartosc", text);
+            Assert.Equal(2, text.Split(new[] { "aplikacja: apka" }, StringSplitOptions.None).Length - 1);
+        }
+
+        [Fact]
+        public void ErrorLog_FileLogSwallowsBadPath()
+        {
+            ErrorLog.WriteFileLog("/nonexistent/dir/log.txt", new Exception("x"), "a", "u");
+        }
+
+        [Fact]
+        public void BitmapConverter_GraysA24BitBitmapAndRefusesOthers()
+        {
+            var source = new Bitmap(3, 2, PixelFormat.Format24bppRgb);
+            source.SetPixel(0, 0, Color.FromArgb(255, 0, 0));
+            source.SetPixel(1, 0, Color.White);
+            var gray = new BitmapConverter().ConvertToGrayScale8bppFormat(source);
+            Assert.Equal(PixelFormat.Format8bppIndexed, gray.PixelFormat);
+            Assert.Equal(76, gray.GetPixel(0, 0).R);
+            Assert.Equal(255, gray.GetPixel(1, 0).R);
+            Assert.Equal(0, gray.GetPixel(2, 1).R);
+            Assert.Throws<ApplicationException>(() => new BitmapConverter().ConvertToGrayScale8bppFormat(new Bitmap(2, 2, PixelFormat.Format32bppArgb)));
+        }
+
+        [Fact]
+        public void Image_ResizesKeepingAspectAsJpeg()
+        {
+            string src = Path.GetTempFileName() + ".png", dst = Path.GetTempFileName() + ".jpg";
+            new Bitmap(200, 100).Save(src, ImageFormat.Png);
+            Studio.Drawing.Image.ResizeAndSaveAsJPEG(src, dst, 100, 100, true, 80);
+            using (var result = System.Drawing.Image.FromFile(dst))
+            {
+                Assert.Equal(new Size(100, 50), result.Size);
+                Assert.Equal(ImageFormat.Jpeg.Guid, result.RawFormat.Guid);
+            }
+            Studio.Drawing.Image.ResizeAndSaveAsJPEG(src, dst, 400, 30, false, 80);
+            using (var result = System.Drawing.Image.FromFile(dst))
+                Assert.Equal(new Size(60, 30), result.Size);
+        }
+
+        [Fact]
+        public void MeasureString_GrowsWithText()
+        {
+            SizeF one = Studio.Drawing.Graphics.MeasureString("a", "DejaVu Sans", 10);
+            SizeF many = Studio.Drawing.Graphics.MeasureString("aaaaaaaaaa", "DejaVu Sans", 10);
+            Assert.True(many.Width > one.Width && one.Height > 0);
+        }
+
+        [Fact]
+        public void Hashes_AreLowerHexAndEmptyForNoText()
+        {
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Hash.md5("abc"));
+            Assert.Equal("a9993e364706816aba3e25717850c26c9cd0d89d", Hash.sha1("abc"));
+            Assert.Equal(string.Empty, Hash.md5(""));
+        }
+
+        [Fact]
+        public void Parser_ReplacesKeysInStringAndFile()
+        {
+            var values = new Dictionary<string, string> { { "imie", "Jan" } };
+            Assert.Equal("Witaj Jan [:x:]", Parser.ParseString("Witaj [:imie:] [:x:]", values));
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "[:imie:]!");
+            Assert.Equal("Jan!", Parser.ParseFile(path, values));
+            Assert.Throws<FileNotFoundException>(() => Parser.ParseFile(path + ".none", values));
+        }
+
+        [Fact]
+        public void Html_TagsSlashesAndLinks()
+        {
+            Assert.Equal("ab", "<b>a</b>b".StripTags());
+            Assert.Equal("a<br />b", "a\r\nb".Nl2Br());
+            Assert.Equal("a\\.b", "a.b".AddSlashes());
+            Assert.Equal("a.b", "a\\.b".StripSlashes());
+            Assert.Equal("<a href=\"http://www.x.pl\">www.x.pl</a>", "www.x.pl".ToUrlLink());
+            Assert.Equal("<a href=\"https://x.pl\">https://x.pl</a> <a href=mailto:a@b.pl>a@b.pl</a>", "https://x.pl a@b.pl".ToUrlAndEmailLink());
+        }
+
+        [Fact]
+        public void FriendlyDateTime_NamesNearDays()
+        {
+            var info = new Studio.DateTimeManipulation.DateTimeExtenstion.FriendlyDateTimeInfo("pojutrze ", "jutro ", "dziś ", "wczoraj ", "przedwczoraj ") { UseDateTime = false };
+            DateTime now = DateTime.Now;
+            Assert.Equal("dziś ", Studio.DateTimeManipulation.DateTimeExtenstion.GetFriendlyDateTime(now, info));
+            Assert.Equal("jutro ", Studio.DateTimeManipulation.DateTimeExtenstion.GetFriendlyDateTime(now.AddDays(1), info));
+            Assert.Equal("wczoraj ", Studio.DateTimeManipulation.DateTimeExtenstion.GetFriendlyDateTime(now.AddDays(-1), info));
+            Assert.Equal(now.AddDays(-10).ToShortDateString(), Studio.DateTimeManipulation.DateTimeExtenstion.GetFriendlyDateTime(now.AddDays(-10), info));
+            Assert.Equal(now.ToString("yyyy"), Studio.DateTimeManipulation.DateTimeExtenstion.GetFriendlyDateTime(now, (Studio.DateTimeManipulation.DateTimeExtenstion.FriendlyDateTimeInfo)null, "yyyy"));
+        }
+    }
+}
