@@ -5,15 +5,14 @@ set -uo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all LANG=pl_PL.UTF-8 LC_ALL=pl_PL.UTF-8
 make -s -C stubs || exit 1
-dotnet build Cacadu.slnx -nologo -v q || exit 1
+dotnet build Cacadu.slnx -nologo -v q -clp:ErrorsOnly || exit 1
 if [ -z "${DISPLAY:-}" ]; then
   Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
   XVFB=$!
   export DISPLAY=:97
   trap 'kill $XVFB 2>/dev/null' EXIT
 fi
-RUNNER=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
-mono "$RUNNER" tests/bin/Tests.dll -noshadow -parallel none "$@" 2>&1 | tee /tmp/xunit.log
+mono tests/bin/xunit.console.exe tests/bin/Tests.dll -noshadow -noappdomain -parallel none "$@" 2>&1 | tee /tmp/xunit.log
 status=${PIPESTATUS[0]}
 total=$(grep -o 'Total: [0-9]*' /tmp/xunit.log | tail -1 | grep -o '[0-9]*')
 failed=$(( $(grep -o 'Errors: [0-9]*' /tmp/xunit.log | tail -1 | grep -o '[0-9]*' || echo 1) + $(grep -o 'Failed: [0-9]*' /tmp/xunit.log | tail -1 | grep -o '[0-9]*' || echo 1) ))
