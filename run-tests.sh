@@ -10,6 +10,7 @@ if [ -z "${DISPLAY:-}" ]; then
   Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
   XVFB=$!
   export DISPLAY=:97
+  for _ in $(seq 50); do [ -e /tmp/.X11-unix/X97 ] && break; sleep 0.2; done
   trap 'kill $XVFB 2>/dev/null' EXIT
 fi
 mono tests/bin/xunit.console.exe tests/bin/Tests.dll -noshadow -noappdomain -parallel none "$@" 2>&1 | tee /tmp/xunit.log

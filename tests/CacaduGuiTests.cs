@@ -104,7 +104,7 @@ namespace Tests
 
                 string path = Path.Combine(Path.GetTempPath(), "cacadu-zapis-" + Guid.NewGuid() + ".xml");
                 Gui.DialogSeen saved = null;
-                Gui.OnNextDialog(dialog => { saved = Gui.OnNextDialog(box => Gui.Click(box, "OK")); Gui.SaveAs(dialog, path); });
+                Gui.OnNextDialog(dialog => { saved = Gui.OnNextMessageBox("OK"); Gui.ChooseFile(dialog, path); });
                 Gui.Field<Button>(form, "btnZapiszWynik").PerformClick();
                 Assert.Contains("<NumerDR>AB1234567</NumerDR>", File.ReadAllText(path));
                 Assert.Equal("Dane zostały zapisane.", saved.Message);
@@ -139,11 +139,11 @@ namespace Tests
                 Gui.Call(form, "pokazAplikacje_Click", form, EventArgs.Empty);
                 Assert.True(form.Visible);
 
-                Gui.DialogSeen question = Gui.OnNextDialog(box => Gui.Click(box, "No"));
+                Gui.DialogSeen question = Gui.OnNextMessageBox("No");
                 Gui.Field<ToolStripMenuItem>(form, "tsmiCM_Zakoncz").PerformClick();
                 Assert.Equal("Czy zakończyć pracę z programem?", question.Message);
                 Assert.False(form.IsDisposed);
-                Gui.OnNextDialog(box => Gui.Click(box, "Yes"));
+                Gui.OnNextMessageBox("Yes");
                 Gui.Field<ToolStripMenuItem>(form, "tsmiCM_Zakoncz").PerformClick();
                 Assert.True(form.IsDisposed);
             });

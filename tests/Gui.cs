@@ -18,7 +18,12 @@ namespace Tests
 
         static Gui()
         {
-            var thread = new Thread(() => { foreach (Action next in work.GetConsumingEnumerable()) next(); });
+            var thread = new Thread(() =>
+            {
+                // as Application.Run does, so that background workers report back on this thread
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                foreach (Action next in work.GetConsumingEnumerable()) next();
+            });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();
@@ -52,14 +57,14 @@ namespace Tests
         /// <summary>
         /// When the next modal dialog opens, hands it to answer (once); returns a holder of the dialog's text.
         /// </summary>
-        public static DialogSeen OnNextDialog(Action<Form> answer)
+        public static DialogSeen OnNextDialog(Action<Form> answer, Func<Form, bool> which = null)
         {
             var seen = new DialogSeen();
             var known = Application.OpenForms.Cast<Form>().ToList();
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && !known.Contains(f));
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && !known.Contains(f) && (which == null || which(f)));
                 if (dialog == null) return;
                 timer.Stop();
                 seen.Title = dialog.Text;
@@ -70,6 +75,12 @@ namespace Tests
             return seen;
         }
 
+        /// <summary>When the next message box opens, presses the given button; returns its text.</summary>
+        public static DialogSeen OnNextMessageBox(string button)
+        {
+            return OnNextDialog(box => Click(box, button), f => f.GetType().Name == "MessageBoxForm");
+        }
+
         public class DialogSeen { public string Title; public string Message; }
 
         public static void Click(Form form, string buttonText)
@@ -78,12 +89,12 @@ namespace Tests
             button.PerformClick();
         }
 
-        /// <summary>Fills the file name of Mono's save dialog and presses Save.</summary>
-        public static void SaveAs(Form dialog, string path)
+        /// <summary>Fills the file name of Mono's file dialog and presses its Save or Open button.</summary>
+        public static void ChooseFile(Form dialog, string path)
         {
             ComboBox name = dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
             name.Text = path;
-            Click(dialog, "Save");
+            dialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
         }
 
         public static object Field(object target, string name)
