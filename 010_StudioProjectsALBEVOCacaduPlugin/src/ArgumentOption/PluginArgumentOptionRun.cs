@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Studio.Projects.ALBEVO.Cacadu.Common;
-using Studio.Projects.ALBEVO.Cacadu.Plugin.Interface;
 using Studio.Projects.ALBEVO.Cacadu.Plugin.Manager;
 
 namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Admin.ArgumentOption
@@ -174,7 +173,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Admin.ArgumentOption
             // PluginManager's static state. The lookup below only searches that stored set, so
             // loading must come first.
             var pluginDirectory = Common.Environment.GetPluginDirectory();
-            PluginManager.SetPlugins(pluginManager.LoadPlugins(pluginDirectory, PluginManager.PluginObjectActivateType.ExecuterMode));
+            PluginManager.SetPlugins(pluginManager.LoadPlugins(pluginDirectory, PluginManager.PluginObjectActivateType.IExecuterMode));
 
             //tutaj aktywuje wskazaną wtyczkę i zwracam ją jako wynik funkcji.
             var selectedPlugin = PluginManager.GetPluginByAssemblyName(pluginFileName);
