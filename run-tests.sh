@@ -13,7 +13,7 @@ if [ -z "${DISPLAY:-}" ]; then
   for _ in $(seq 50); do [ -e /tmp/.X11-unix/X97 ] && break; sleep 0.2; done
   trap 'kill $XVFB 2>/dev/null' EXIT
 fi
-mono tests/bin/xunit.console.exe tests/bin/Tests.dll -noshadow -noappdomain -parallel none "$@" 2>&1 | tee /tmp/xunit.log
+LD_PRELOAD=$PWD/stubs/serial-shim/libserialshim.so mono tests/bin/xunit.console.exe tests/bin/Tests.dll -noshadow -noappdomain -parallel none "$@" 2>&1 | tee /tmp/xunit.log
 status=${PIPESTATUS[0]}
 total=$(grep -o 'Total: [0-9]*' /tmp/xunit.log | tail -1 | grep -o '[0-9]*')
 failed=$(( $(grep -o 'Errors: [0-9]*' /tmp/xunit.log | tail -1 | grep -o '[0-9]*' || echo 1) + $(grep -o 'Failed: [0-9]*' /tmp/xunit.log | tail -1 | grep -o '[0-9]*' || echo 1) ))

@@ -294,12 +294,12 @@ namespace elzab
                         if (cbKodowanie.Text == "Kodowanie - Mazovia")
                         {
                             laWynik.Text = laWynik.Text + "Mazowia" + "\r\n";
-                            posnetTh = new PosnetThermal(PosnetThermal.KodowanieZnakow.Mazovia, true);
+                            posnetTh = new PosnetThermal(PosnetThermal.KodowanieZnakow.std_Mazovia, true);
                         }
                         else
                         {
                             laWynik.Text = laWynik.Text + "CP1250" + "\r\n";
-                            posnetTh = new PosnetThermal(PosnetThermal.KodowanieZnakow.cp1250_Windows, true);
+                            posnetTh = new PosnetThermal(PosnetThermal.KodowanieZnakow.std_CP1250, true);
 
                         }
                         laWynik.Text = laWynik.Text + "COM" + port + "\r\n";
@@ -385,7 +385,7 @@ namespace elzab
 
                             // The receipt is opened with the number of grid rows as its line
                             // count.
-                            posnetTh.rozpocznijParagon(PosnetThermal.TrybDzialania.Uslugowo, dgvPozycje.Rows.Count, zuszko2 + inicjaly);
+                            posnetTh.rozpocznijParagon(PosnetThermal.TrybDzialania.offLine, dgvPozycje.Rows.Count, zuszko2 + inicjaly);
 
                             // Lines are sent only when the printer reports itself online, with
                             // paper and no mechanism error.

@@ -101,6 +101,9 @@ namespace pl.pelromex.PosnetThermalLibrary
         //*******************************************
         string tempDir = System.Environment.GetEnvironmentVariable("temp");
         //*******************************************
+        // strona kodowa drukarki (Windows-1250), niezależnie od strony kodowej systemu
+        static readonly Encoding kodowanieDrukarki = Encoding.GetEncoding(1250);
+        //*******************************************
         // zmienne do statusu ENQ i DLE
         public bool dle_PrzekroczonyCzasOdczytu = false;
         /// <summary>
@@ -175,7 +178,8 @@ namespace pl.pelromex.PosnetThermalLibrary
             {
                 sp = new SerialPort(com, predkosc, parzystosc, bityDanych);
                 sp.Open();
-                sp.DiscardNull = true;
+                // Mono's SerialPort does not implement DiscardNull; the printer's replies carry no null bytes.
+                try { sp.DiscardNull = true; } catch (NotImplementedException) { }
                 sp.Handshake = Handshake.XOnXOff;
                 sp.RtsEnable = true;
                 sp.DtrEnable = true;
@@ -1161,9 +1165,8 @@ namespace pl.pelromex.PosnetThermalLibrary
         {
             byte adlerf = 0xff;
             byte[] bufr = new byte[1];
-            byte[] buf2 = Encoding.Default.GetBytes(sekwencja);
-            // The loop bound uses the string's length while the index walks the encoded bytes.
-            // This only lines up when the default code page encodes one byte per character.
+            byte[] buf2 = kodowanieDrukarki.GetBytes(sekwencja);
+            // Windows-1250 encodes one byte per character, so the string's length bounds the bytes.
             for (int i = 2; i < sekwencja.Length; i++)
                 adlerf = adlerf = (byte)(adlerf ^ buf2[i]);
             bufr[0] = adlerf;
@@ -1182,7 +1185,7 @@ namespace pl.pelromex.PosnetThermalLibrary
             // the single control bytes DLE, ENQ and CAN and for the raw error query.
             if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | wyslijSekwencjeCzysta ---> " + sekwencja);
             Byte[] aggregateInfo;
-            aggregateInfo = Encoding.Default.GetBytes(sekwencja);
+            aggregateInfo = kodowanieDrukarki.GetBytes(sekwencja);
             sp.Write(aggregateInfo,0, aggregateInfo.Length);
         }
 
@@ -1212,10 +1215,10 @@ namespace pl.pelromex.PosnetThermalLibrary
         {
             string s = sekwencja;
 
-            byte[] buffer = Encoding.Default.GetBytes(s);
+            byte[] buffer = kodowanieDrukarki.GetBytes(s);
             for (int i = 0; i < buffer.Length; i++)
             {
-                // Maps single bytes from the system default code page to the byte values this
+                // Maps single bytes from the Windows-1250 code page to the byte values this
                 // printer uses for Polish letters. Any byte not listed is left as it is.
                 switch (buffer[i])
                 {
