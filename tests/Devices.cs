@@ -34,6 +34,16 @@ namespace Tests
             return new Device(Path.Combine("posnet-printer", "posnet_printer.py"), "--mazovia --link \"" + link + "\"", () => File.Exists(link));
         }
 
+        /// <summary>A Novitus printer on TCP 127.0.0.1:{port} and on a pty linked as COM{number} in the working folder.</summary>
+        public static Device Novitus(int port, int number)
+        {
+            string link = Path.Combine(Directory.GetCurrentDirectory(), "COM" + number);
+            if (File.Exists(link)) File.Delete(link);
+            var device = new Device(Path.Combine("novitus-printer", "novitus_printer.py"), "--port " + port + " --link \"" + link + "\"", () => File.Exists(link));
+            Thread.Sleep(300);
+            return device;
+        }
+
         public string Received { get { return File.ReadAllText(Log); } }
 
         public void Dispose()
