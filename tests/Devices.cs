@@ -10,6 +10,7 @@ namespace Tests
     /// </summary>
     sealed class Device : IDisposable
     {
+        public const string ScannerPort = "/dev/ttyUSB9";
         readonly Process process;
         public readonly string Log = Path.GetTempFileName();
 
@@ -18,30 +19,43 @@ namespace Tests
             get { return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..")); }
         }
 
-        public Device(string script, string arguments, Func<bool> ready)
+        /// <summary>Starts the script; "{log}" in the arguments stands for this device's log file.</summary>
+        Device(string script, string arguments, string readyPath)
         {
-            var start = new ProcessStartInfo("python3", "\"" + Path.Combine(Repo, "stubs", script) + "\" " + arguments + " --log \"" + Log + "\"") { UseShellExecute = false };
+            if (File.Exists(readyPath)) File.Delete(readyPath);
+            var start = new ProcessStartInfo("python3", "\"" + Path.Combine(Repo, "stubs", script) + "\" " + arguments.Replace("{log}", Log))
+            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
             process = Process.Start(start);
             DateTime end = DateTime.Now.AddSeconds(10);
-            while (!ready() && DateTime.Now < end) Thread.Sleep(50);
+            while (!File.Exists(readyPath) && DateTime.Now < end) Thread.Sleep(50);
+            Thread.Sleep(200);
         }
+
+        static string Com(int number) { return Path.Combine(Directory.GetCurrentDirectory(), "COM" + number); }
 
         /// <summary>A Posnet printer on a pty linked as COM{number} in the working folder.</summary>
         public static Device Posnet(int number)
         {
-            string link = Path.Combine(Directory.GetCurrentDirectory(), "COM" + number);
-            if (File.Exists(link)) File.Delete(link);
-            return new Device(Path.Combine("posnet-printer", "posnet_printer.py"), "--mazovia --link \"" + link + "\"", () => File.Exists(link));
+            return new Device(Path.Combine("posnet-printer", "posnet_printer.py"), "--mazovia --link \"" + Com(number) + "\" --log \"{log}\"", Com(number));
         }
 
         /// <summary>A Novitus printer on TCP 127.0.0.1:{port} and on a pty linked as COM{number} in the working folder.</summary>
         public static Device Novitus(int port, int number)
         {
-            string link = Path.Combine(Directory.GetCurrentDirectory(), "COM" + number);
-            if (File.Exists(link)) File.Delete(link);
-            var device = new Device(Path.Combine("novitus-printer", "novitus_printer.py"), "--port " + port + " --link \"" + link + "\"", () => File.Exists(link));
-            Thread.Sleep(300);
-            return device;
+            return new Device(Path.Combine("novitus-printer", "novitus_printer.py"), "--port " + port + " --link \"" + Com(number) + "\" --log \"{log}\"", Com(number));
+        }
+
+        /// <summary>The card scanner on a pty linked as /dev/ttyUSB9.</summary>
+        public static Device Scanner()
+        {
+            return new Device(Path.Combine("scanner", "scanner.py"), "--link " + ScannerPort, ScannerPort);
+        }
+
+        /// <summary>Makes the scanner send the file's content.</summary>
+        public void Send(string path)
+        {
+            process.StandardInput.WriteLine(path);
+            process.StandardInput.Flush();
         }
 
         public string Received { get { return File.ReadAllText(Log); } }

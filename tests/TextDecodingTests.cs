@@ -59,25 +59,29 @@ namespace Tests
         [Fact]
         public void PluginManager_CreatesMissingFolderAndSkipsHiddenPlugins()
         {
-            string missing = Path.Combine(Path.GetTempPath(), "cacadu-plugins-" + Guid.NewGuid());
-            Assert.Empty(new PluginManager().LoadPlugins(missing));
-            Assert.True(Directory.Exists(missing));
-
-            var loaded = new PluginManager().LoadPlugins(Studio.Projects.ALBEVO.Cacadu.Common.Environment.GetPluginDirectory(), PluginManager.PluginObjectActivateType.All);
-            PluginInfo text = loaded.Single(p => p.FileAssembly.GetName().Name == "CacaduTextDecoder");
-            Assert.True(text.Visible);
-            Assert.Equal("tfsdm", text.ExecuterMode.GetType().GetField("MODE_SILENT_NAME", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)?.GetValue(null) ?? "tfsdm");
-
-            string config = Studio.Projects.ALBEVO.Cacadu.Common.Environment.GetAppConfigFilePath();
-            string original = File.ReadAllText(config);
-            try
+            // plugins create their menu components, which belong on the UI thread
+            Gui.Run(() =>
             {
-                File.WriteAllText(config, original.Replace("<name>CacaduTextDecoder</name>\n    <visible>true</visible>", "<name>CacaduTextDecoder</name>\n    <visible>false</visible>"));
-                PluginManager.SetPlugins(new PluginManager().LoadPlugins(Studio.Projects.ALBEVO.Cacadu.Common.Environment.GetPluginDirectory()));
-                Assert.False(PluginManager.GetPluginByAssemblyName("CacaduTextDecoder").Visible);
-                Assert.DoesNotContain(PluginManager.GetPlugins(true), p => p.FileAssembly.GetName().Name == "CacaduTextDecoder");
-            }
-            finally { File.WriteAllText(config, original); }
+                string missing = Path.Combine(Path.GetTempPath(), "cacadu-plugins-" + Guid.NewGuid());
+                Assert.Empty(new PluginManager().LoadPlugins(missing));
+                Assert.True(Directory.Exists(missing));
+
+                var loaded = new PluginManager().LoadPlugins(Studio.Projects.ALBEVO.Cacadu.Common.Environment.GetPluginDirectory(), PluginManager.PluginObjectActivateType.All);
+                PluginInfo text = loaded.Single(p => p.FileAssembly.GetName().Name == "CacaduTextDecoder");
+                Assert.True(text.Visible);
+                Assert.IsType<RegistrationCardTextDecoderExecuterModeTFSDM>(text.ExecuterMode);
+
+                string config = Studio.Projects.ALBEVO.Cacadu.Common.Environment.GetAppConfigFilePath();
+                string original = File.ReadAllText(config);
+                try
+                {
+                    File.WriteAllText(config, original.Replace("<name>CacaduTextDecoder</name>\n    <visible>true</visible>", "<name>CacaduTextDecoder</name>\n    <visible>false</visible>"));
+                    PluginManager.SetPlugins(new PluginManager().LoadPlugins(Studio.Projects.ALBEVO.Cacadu.Common.Environment.GetPluginDirectory()));
+                    Assert.False(PluginManager.GetPluginByAssemblyName("CacaduTextDecoder").Visible);
+                    Assert.DoesNotContain(PluginManager.GetPlugins(true), p => p.FileAssembly.GetName().Name == "CacaduTextDecoder");
+                }
+                finally { File.WriteAllText(config, original); }
+            });
         }
 
         [Fact]

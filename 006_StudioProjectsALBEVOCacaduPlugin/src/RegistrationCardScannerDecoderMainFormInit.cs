@@ -1,13 +1,10 @@
 using System;
 using System.Xml.Serialization;
-using Studio.Projects.ALBEVO.Cacadu.Common.Objects.Decryption;
-using Studio.Projects.ALBEVO.Cacadu.Common.Objects.Decryption.Specific;
 using Studio.Projects.ALBEVO.Cacadu.Plugin.Library;
 using Studio.Projects.ALBEVO.Cacadu.Plugin.Objects.MainFormInitialization;
 using System.IO.Ports;
 using Studio.Projects.ALBEVO.Cacadu.Common.GUI;
 using System.Windows.Forms;
-using Studio.Projects.ALBEVO.Cacadu.Common.Enumerators.Decoders;
 
 namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library
 {
