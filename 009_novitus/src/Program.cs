@@ -13,7 +13,16 @@ namespace novitus
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new Form1());
+            Form1 form = new Form1();
+            try
+            {
+                Application.Run(form);
+            }
+            catch (ObjectDisposedException) when (form.IsDisposed)
+            {
+                // In automatic mode the form prints and closes itself while loading; Mono's Run then
+                // still shows the disposed form.
+            }
         }
     }
 }

@@ -1,0 +1,28 @@
+-- A few documents of the rental database for runs and tests.
+
+insert into nex_wyp__kontrahenci values
+    (1, 'Jan Kowalski', 'Jan Kowalski Usługi', '00-950', 'Testowo', 'Polna', '3', '', '500 100 200', '123-456-78-90'),
+    (2, 'Firma Próbna', 'Firma Próbna sp. z o.o.', '31-001', 'Kraków', 'Długa', '10', '4', '12 345 67 89', '');
+
+insert into nex_wyp__sl_vat values (1, '23%'), (2, '8%'), (1000, 'zw');
+
+insert into nex_wyp__towary values
+    (1, 'WYP-DOBA', 'Wynajem samochodu - doba', 'doba'),
+    (2, 'PALIWO', 'Paliwo ON', 'l'),
+    (3, 'FOTELIK', 'Fotelik dziecięcy', null),
+    (4, 'OPONY', 'Opony zimowe', 'kpl');
+
+insert into nex_wyp__towaryParametry values (1), (2);
+
+insert into nex_wyp_dokumenty values
+    (101, 1, 'PA', '101/WYP/2026', '2026-12-01', '2026-12-01', 'Karta płatnicza', 0, 311.5, 0, 0, 0, 311.5, 253.25, 311.5, 0, 0),
+    (102, 2, 'PA', '102/WYP/2026', '2026-12-02', '2026-12-02', 'Gotówka', 123, 0, 0, 0, 0, 123, 100, 123, 0, 0),
+    (103, 1, 'PA', '103/WYP/2026', '2026-12-03', '2026-12-03', 'Przelew 7 dni', 0, 0, 0, 0, 0, 50, 40.65, 50, 0, 0);
+
+insert into nex_wyp_dokumentyPozycje values
+    (1, 101, 2, 'T', null, 2, 1, 20, 6.5, null),
+    (2, 101, 1, 'J', 'Wynajem Skoda Octavia WX 12345', 1, 1, 3, 50, ''),
+    (3, 101, 3, 'T', null, 3, null, 1, 31.5, null),
+    (4, 101, 4, 'T', null, 4, 2, 1, 0, 'M'),
+    (5, 102, 1, 'T', null, 1, 1, 1, 123, null),
+    (6, 103, 1, 'T', null, 3, 1, 2, 25, null);
