@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using Studio.Converter;
 using Studio.Data.MySql;
 using Studio.Diagnostic;
@@ -16,6 +17,24 @@ namespace Tests
 {
     public class StudioTests
     {
+        [Fact]
+        public void IniFileReader_ListsReadsAndWrites()
+        {
+            string ini = Path.GetTempFileName();
+            File.WriteAllText(ini, "; ustawienia\n[Baza]\nserwer = 127.0.0.1\nnazwa=nex\n\n[Drukarka]\nport=COM5\n");
+            Assert.Equal(new[] { "Baza", "Drukarka" }, Studio.Configuration.IniFileReader.GetCategories(ini).ToArray());
+            Assert.Equal(new[] { "serwer", "nazwa" }, Studio.Configuration.IniFileReader.GetKeys(ini, "Baza").ToArray());
+            Assert.Equal("127.0.0.1", Studio.Configuration.IniFileReader.GetIniFileString(ini, "Baza", "serwer", "x"));
+            Assert.Equal("brak", Studio.Configuration.IniFileReader.GetIniFileString(ini, "Baza", "haslo", "brak"));
+            Studio.Configuration.IniFileReader.WritePrivateProfileString("Baza", "haslo", "tajne", ini);
+            Studio.Configuration.IniFileReader.WritePrivateProfileString("Drukarka", "port", "COM6", ini);
+            Studio.Configuration.IniFileReader.WritePrivateProfileString("Nowa", "klucz", "wartość", ini);
+            Assert.Equal("tajne", Studio.Configuration.IniFileReader.GetIniFileString(ini, "Baza", "haslo", ""));
+            Assert.Equal("COM6", Studio.Configuration.IniFileReader.GetIniFileString(ini, "Drukarka", "port", ""));
+            Assert.Equal("wartość", Studio.Configuration.IniFileReader.GetIniFileString(ini, "Nowa", "klucz", ""));
+            Assert.Equal(new[] { "Baza", "Drukarka", "Nowa" }, Studio.Configuration.IniFileReader.GetCategories(ini).ToArray());
+        }
+
         [Fact]
         public void ArabicToRoman_CoversItsRange()
         {
