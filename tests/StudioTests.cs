@@ -36,6 +36,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AztecDecoder_Reads24And8BitImagesAndRefusesOthers()
+        {
+            var code = new Bitmap(TextDecodingTests.Data("aztec.png"));
+            var rgb = new Bitmap(code.Width, code.Height, PixelFormat.Format24bppRgb);
+            using (var g = System.Drawing.Graphics.FromImage(rgb)) g.DrawImage(code, 0, 0, code.Width, code.Height);
+            var gray = new BitmapConverter().ConvertToGrayScale8bppFormat(rgb);
+
+            var decoder = new Studio.Text.Encoding.ASCII.AztecDecoder();
+            Assert.Equal(new[] { "Studio AZTEC 12345" }, decoder.Decode(rgb).StringResult.ToArray());
+            Assert.Equal(new[] { "Studio AZTEC 12345" }, decoder.Decode(gray).StringResult.ToArray());
+            Assert.Empty(decoder.Decode(new Bitmap(50, 50, PixelFormat.Format24bppRgb)).ByteResult);
+            Assert.Equal("Obsługiwane są tylko obrazki w formacie 8 bit i 24 bit.",
+                Assert.Throws<ApplicationException>(() => decoder.Decode(new Bitmap(10, 10, PixelFormat.Format32bppArgb))).Message);
+            Assert.Throws<FileNotFoundException>(() => decoder.Decode("/nie/ma/obrazka.png"));
+        }
+
+        [Fact]
         public void ArabicToRoman_CoversItsRange()
         {
             Assert.Equal("MCMXCIV", NumericConversion.ArabicToRoman(1994));
