@@ -4,6 +4,8 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all LANG=pl_PL.UTF-8 LC_ALL=pl_PL.UTF-8
+# Mono keeps the system event log (ErrorLog.WriteSystemLog) in a local store
+export MONO_EVENTLOG_TYPE=local:$PWD/tests/bin/eventlog
 make -s -C stubs || exit 1
 dotnet build Cacadu.slnx -nologo -v q -clp:ErrorsOnly || exit 1
 if [ -z "${DISPLAY:-}" ]; then

@@ -106,6 +106,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ErrorLog_WritesTheSystemEventLog()
+        {
+            Exception thrown;
+            try { throw new InvalidOperationException("błąd zdarzenia"); }
+            catch (Exception e) { thrown = e; }
+            ErrorLog.WriteSystemLog(thrown, "StudioTests", "http://x/strona");
+            var log = new System.Diagnostics.EventLog(System.Diagnostics.EventLog.LogNameFromSourceName("StudioTests", "."));
+            System.Diagnostics.EventLogEntry entry = log.Entries[log.Entries.Count - 1];
+            Assert.Equal(System.Diagnostics.EventLogEntryType.Error, entry.EntryType);
+            Assert.Contains("Błąd w: http://x/strona\nTreść błędu: błąd zdarzenia", entry.Message);
+            Assert.Throws<NullReferenceException>(() => ErrorLog.WriteSystemLog(new Exception("nie rzucony"), "StudioTests", ""));
+        }
+
+        [Fact]
         public void ErrorLog_FileLogSwallowsBadPath()
         {
             ErrorLog.WriteFileLog("/nonexistent/dir/log.txt", new Exception("x"), "a", "u");
