@@ -84,6 +84,34 @@ namespace Tests
         }
 
         [Fact]
+        public void DataManager_RunsCommandsAndFillsThroughANamedConnection()
+        {
+            // the caller's config (tests/xunit.console.exe.config) names the connection to the MariaDB of run-tests.sh
+            DataManager.ConnectionString = "studio";
+            int executed = -1, filled = -1;
+            DataManager.ExecuteNonQueryEndHandler onExecuted = (command, result) => executed = result;
+            DataManager.FillEndHandler onFilled = (adapter, result) => filled = result;
+            DataManager.ExecuteNonQueryEnd += onExecuted;
+            DataManager.FillEnd += onFilled;
+            try
+            {
+                DataManager.ExecuteNonQuery(DataManager.GetCommand("create table if not exists studio_test (id int auto_increment primary key, nazwa varchar(50))"));
+                DataManager.ExecuteNonQuery(DataManager.GetCommand("delete from studio_test"));
+                Assert.Equal(2, DataManager.ExecuteNonQuery(DataManager.GetCommand(DataManager.Insert("studio_test", "nazwa", "'Łódź'),('Kraków'"))));
+                Assert.Equal(2, executed);
+                var table = new System.Data.DataTable();
+                Assert.Equal(1, DataManager.Fill(DataManager.GetAdapter(DataManager.GetCommand(DataManager.Query("studio_test", "nazwa like 'Ł%'"))), table));
+                Assert.Equal(1, filled);
+                Assert.Equal("Łódź", table.Rows[0]["nazwa"]);
+            }
+            finally
+            {
+                DataManager.ExecuteNonQueryEnd -= onExecuted;
+                DataManager.FillEnd -= onFilled;
+            }
+        }
+
+        [Fact]
         public void ErrorLog_AppendsExceptionWithInnerAndData()
         {
             string path = Path.GetTempFileName();
