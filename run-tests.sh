@@ -8,7 +8,7 @@ export MONO_IOMAP=all LANG=pl_PL.UTF-8 LC_ALL=pl_PL.UTF-8
 export MONO_EVENTLOG_TYPE=local:$PWD/tests/bin/eventlog
 make -s -C stubs || exit 1
 dotnet build Cacadu.slnx -nologo -v q -clp:ErrorsOnly || exit 1
-database/start-mariadb.sh || exit 1
+database/start-mariadb.sh database/my_aspnet.sql || exit 1
 if [ -z "${DISPLAY:-}" ]; then
   Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
   XVFB=$!

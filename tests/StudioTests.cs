@@ -112,6 +112,42 @@ namespace Tests
         }
 
         [Fact]
+        public void ProfileProviders_StoreAndReadProfilesInBothModes()
+        {
+            Func<System.Configuration.SettingsPropertyCollection> properties = () =>
+            {
+                var collection = new System.Configuration.SettingsPropertyCollection();
+                foreach (string name in new[] { "Theme", "Address.City" })
+                {
+                    var property = new System.Configuration.SettingsProperty(name) { PropertyType = typeof(string), SerializeAs = System.Configuration.SettingsSerializeAs.String, DefaultValue = "" };
+                    property.Attributes["AllowAnonymous"] = false;
+                    collection.Add(property);
+                }
+                return collection;
+            };
+            foreach (string mode in new[] { "column", "mysql" })
+                foreach (Func<System.Web.Profile.ProfileProvider> create in new Func<System.Web.Profile.ProfileProvider>[] { () => new Studio.Web.Profile.MySQLProfileProvider(), () => new Studio.Web.Profile.MySQLProfileProvider6220() })
+                {
+                    var config = new System.Collections.Specialized.NameValueCollection { { "connectionStringName", "studio" }, { "applicationName", "/studio-" + mode }, { "mode", mode } };
+                    var context = new System.Configuration.SettingsContext { { "UserName", "jan-" + Guid.NewGuid() }, { "IsAuthenticated", true } };
+                    System.Web.Profile.ProfileProvider provider = create();
+                    provider.Initialize(null, config);
+                    var values = new System.Configuration.SettingsPropertyValueCollection();
+                    foreach (System.Configuration.SettingsProperty property in properties())
+                        values.Add(new System.Configuration.SettingsPropertyValue(property));
+                    values["Theme"].PropertyValue = "ciemny " + mode;
+                    values["Address.City"].PropertyValue = "Łódź";
+                    provider.SetPropertyValues(context, values);
+
+                    System.Web.Profile.ProfileProvider reader = create();
+                    reader.Initialize(null, new System.Collections.Specialized.NameValueCollection(config));
+                    var read = reader.GetPropertyValues(context, properties());
+                    Assert.Equal("ciemny " + mode, read["Theme"].PropertyValue);
+                    Assert.Equal("Łódź", read["Address.City"].PropertyValue);
+                }
+        }
+
+        [Fact]
         public void ErrorLog_AppendsExceptionWithInnerAndData()
         {
             string path = Path.GetTempFileName();
