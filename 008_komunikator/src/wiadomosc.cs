@@ -55,7 +55,7 @@ namespace komunikator
         {
             try
             {
-                PingReply reply = new Ping().Send("8.8.8.8");
+                PingReply reply = new Ping().Send(Properties.Settings.Default.adresTestuInternetu);
                 // RoundtripTime is in milliseconds, so only a reply within 1–4999 ms counts as
                 // online. A failed ping reports 0 and so counts as offline.
                 if ((reply.RoundtripTime > 0L) && (reply.RoundtripTime < 0x1388L))

@@ -15,5 +15,15 @@ namespace komunikator.Properties
                 return defaultInstance;
             }
         }
+
+        /// <summary>
+        /// Adres, którego odpowiedź na ping świadczy o dostępie do internetu.
+        /// </summary>
+        [ApplicationScopedSetting]
+        [DefaultSettingValue("8.8.8.8")]
+        public string adresTestuInternetu
+        {
+            get { return ((string)(this["adresTestuInternetu"])); }
+        }
     }
 }
