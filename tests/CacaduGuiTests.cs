@@ -119,6 +119,27 @@ namespace Tests
         }
 
         [Fact]
+        public void MainWindow_CapturesItsClientAreaForPrinting()
+        {
+            Gui.Run(() =>
+            {
+                frmApplication form = Gui.MainWindow(new frmSplashSceen());
+                form.Opacity = 1;
+                form.Show();
+                form.SetRegistrationCardData(SampleResult());
+                Gui.Pump(300);
+                Gui.Call(form, "__CaptureScreen");
+                var captured = Gui.Field<System.Drawing.Bitmap>(form, "__memoryImage");
+                TextBox box = Gui.Field<TextBox>(form, "txtA");
+                System.Drawing.Point inside = new System.Drawing.Point(box.Right - 5, box.Bottom - 5);
+                Assert.Equal(box.BackColor.ToArgb(), captured.GetPixel(inside.X, inside.Y).ToArgb());
+                Assert.NotEqual(box.BackColor.ToArgb(), captured.GetPixel(box.Right + 30, box.Bottom + 12).ToArgb());
+                Gui.SetField(form, "__isClosingApp", true);
+                form.Close();
+            });
+        }
+
+        [Fact]
         public void MainWindow_AboutTrayAndExit()
         {
             Gui.Run(() =>
