@@ -5,10 +5,6 @@ using System.Drawing;
 using System.Data.SqlClient;
 using InsERT;
 using System.Runtime.InteropServices;
-using smsapi.api;
-using smsapi.api.response;
-using DevComponents.DotNetBar;
-using DevComponents.SchedulingAdapters;
 using System.IO.Compression;
 
 namespace Program
@@ -55,7 +51,7 @@ namespace Program
 
                     // The own-sales path is chosen only on an exact string match with this setting
                     // value. Any other value, except the Subiekt one below, creates no document.
-                    if (Properties.Settings.Default.programWspolpraca == "Tryb samodzielny ValraNex")
+                    if (Properties.Settings.Default.programWspolpraca == "Tryb samodzielny VeldaniaNEX")
                     {
                         fv f = new fv();
                         f.zl_id = dgvUmowy.CurrentRow.Cells["rez_id"].Value.ToString();

@@ -1,5 +1,5 @@
 using System;
-using DevComponents.DotNetBar;
+using System.Data;
 using System.Windows.Forms;
 using System.Data.SqlClient;
 using System.Drawing;
@@ -9,6 +9,65 @@ namespace Program
     {
         public DataGridView dgvUmowy;
         private string polacz;
+
+        public Umowy()
+        {
+            InitializeComponent();
+            polacz = AppSettingManager.PolaczenieSql();
+        }
+
+        private void Umowy_Load(object sender, EventArgs e)
+        {
+            button3_Click(null, null);
+        }
+
+        /// <summary>
+        /// Fills the contract list: each contract with its document link (umof_id), its reservation and
+        /// vehicle, and the meter figures (nadLimit is the distance over the limit of the rental days).
+        /// </summary>
+        private void button3_Click(object sender, EventArgs e)
+        {
+            SqlDataAdapter da = new SqlDataAdapter(
+                @"select umo_nrpelny, umo_nrroz, umo_idkh, kh_nazwa, umof_id, umof_idfv, rez_id, poj_nrrej+' '+poj_marka+' '+poj_model pojazd"
+                + @", case when rez_godziny=0 then 'Doba' when rez_godziny=2 then 'm-c' else 'Godz.' end jednostka, rez_cenabrutto, rez_dni, rez_rabat, rez_wyposazenieDolicz"
+                + @", (rez_licznikStop-rez_licznikStart)-(rez_limit*rez_dni) nadLimit, rez_limit*rez_dni [limit], rez_licznikStop-rez_licznikStart licznikRoznica"
+                + @", rez_licznikStart, rez_licznikStop, rez_limitcenabrutto, rez_paliwoZuzyte, rez_paliwoCena from nex_wyp_umowy"
+                + @" inner join nex_wyp_umowyFv on umof_idumowy=umo_id inner join nex_wyp__rezerwacje on rez_id=umo_idRez"
+                + @" left join nex_wyp_pojazdy on rez_pojazd=poj_id left join nex_wyp__kontrahenci on kh_Id=umo_idkh order by umo_id", polacz);
+            DataTable dt = new DataTable();
+            da.Fill(dt);
+            dgvUmowy.DataSource = dt;
+        }
+
+        /// <summary>
+        /// True, after telling the user, when the current contract has a document already.
+        /// </summary>
+        private bool czyFV()
+        {
+            SqlDataAdapter da = new SqlDataAdapter("select isnull(umof_fvnumerpelny, dok_nrpelny) from nex_wyp_umowyFv"
+                + " left join nex_wyp_dokumenty on dok_id=umof_idfv where umof_id=@umof_id and umof_idfv is not null", polacz);
+            da.SelectCommand.Parameters.AddWithValue("@umof_id", dgvUmowy.CurrentRow.Cells["umof_id"].FormattedValue.ToString());
+            DataTable dt = new DataTable();
+            da.Fill(dt);
+            if (dt.Rows.Count == 0)
+                return false;
+            MessageBox.Show("Do umowy " + dgvUmowy.CurrentRow.Cells["umo_nrpelny"].Value.ToString() + " wystawiono już dokument " + dt.Rows[0][0].ToString(), "Informacja", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            return true;
+        }
+
+        /// <summary>
+        /// Whether the program's user holds the permission code.
+        /// </summary>
+        private bool uprawnieniaOdczt(string kod)
+        {
+            SqlConnection conn = new SqlConnection(polacz);
+            SqlCommand zapytanie = new SqlCommand("select count(*) from nex_wyp_uprawnienia where upr_uzytkownik=@uzytkownik and upr_kod=@kod", conn);
+            zapytanie.Parameters.AddWithValue("@uzytkownik", Properties.Settings.Default.programUzytkownikNazwiskoImie);
+            zapytanie.Parameters.AddWithValue("@kod", kod);
+            conn.Open();
+            try { return Convert.ToInt32(zapytanie.ExecuteScalar()) > 0; }
+            finally { conn.Close(); }
+        }
         /// <summary>
         /// Issues an "other sale" document for the contract in the current row, either through
         /// enova or through the built-in sales form, then refreshes via button3_Click.

@@ -77,14 +77,28 @@ def translate(sql, texts):
                 if depth == 0:
                     break
                 j -= 1
-            return j > 0 and words[j - 1].lower() in ('char', 'nchar', 'isnull', 'ifnull', 'str', 'replace', 'ltrim', 'rtrim', 'convert', 'cast')
+            if j > 0 and words[j - 1].lower() in ('isnull', 'ifnull'):
+                return textual(words[j + 1:i - 1])
+            return j > 0 and words[j - 1].lower() in ('char', 'nchar', 'str', 'replace', 'ltrim', 'rtrim', 'convert', 'cast')
         if step < 0 and w.lower() == 'end':
             return True
         if step > 0 and w.lower() == 'case':
             return True
         if step > 0 and j + 1 < len(words) and words[j + 1] == '(':
-            return w.lower() in ('char', 'nchar', 'isnull', 'str', 'replace', 'ltrim', 'rtrim')
-        return w.startswith("'") or w.strip('[]').split('.')[-1].lower() in texts
+            if w.lower() == 'isnull':
+                depth, end = 0, j + 1
+                while end < len(words):
+                    depth += (words[end] == '(') - (words[end] == ')')
+                    if depth == 0:
+                        break
+                    end += 1
+                return textual(words[j + 2:end])
+            return w.lower() in ('char', 'nchar', 'str', 'replace', 'ltrim', 'rtrim')
+        return textual([w])
+
+    def textual(operands):
+        # isnull(a, b) is a string when a literal or a text column stands in it
+        return any(w.startswith("'") or w.strip('[]').split('.')[-1].lower() in texts for w in operands)
 
     out, k = [], 0
     for t in tokens:
