@@ -11,6 +11,8 @@ export MONO_EVENTLOG_TYPE=local:$PWD/tests/bin/eventlog
 make -s -C stubs || exit 1
 dotnet build Cacadu.slnx -nologo -v q -clp:ErrorsOnly || exit 1
 database/start-mariadb.sh database/my_aspnet.sql || exit 1
+# the print previews (Cacadu, the contracts form) need a printer: the cups-pdf stand-in
+stubs/printer/start-cups-pdf.sh || exit 1
 NS=cacadu-komunikator
 ip netns list | grep -qw "$NS" || ip netns add "$NS" || exit 1
 ip netns exec "$NS" ip link set lo up
@@ -23,6 +25,8 @@ if [ -z "${DISPLAY:-}" ]; then
   for _ in $(seq 50); do [ -e /tmp/.X11-unix/X97 ] && break; sleep 0.2; done
   trap 'kill $XVFB 2>/dev/null' EXIT
 fi
+# a home of their own, so that no remembered file-dialog folder (~/.mono/mwf_config) of an earlier run is met
+export HOME=$(mktemp -d /tmp/cacadu-tests-home.XXXXXX)
 XUNIT="mono tests/bin/xunit.console.exe tests/bin/Tests.dll -noshadow -noappdomain -parallel none"
 export LD_PRELOAD=$PWD/stubs/serial-shim/libserialshim.so
 $XUNIT -notrait siec=przestrzen "$@" 2>&1 | tee /tmp/xunit.log

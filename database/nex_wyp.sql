@@ -140,3 +140,24 @@ create table nex_wyp_uprawnienia (
     upr_uzytkownik nvarchar(100),
     upr_kod nvarchar(20)
 );
+
+-- Subiekt GT's own tables in the same database, read by the contracts form's Subiekt path: warehouses,
+-- goods and VAT rates.
+create table sl_Magazyn (
+    mag_Id int primary key,
+    mag_Symbol nvarchar(20),
+    mag_Nazwa nvarchar(50)
+);
+
+create table tw__Towar (
+    tw_Id int primary key,
+    tw_Symbol nvarchar(20),
+    tw_Nazwa nvarchar(50),
+    tw_Opis nvarchar(255),
+    tw_JednMiary nvarchar(10)
+);
+
+create table sl_StawkaVAT (
+    vat_Id int primary key,
+    vat_Symbol nvarchar(10)
+);

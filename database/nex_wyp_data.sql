@@ -46,3 +46,7 @@ insert into nex_wyp_umowy values (1, 10, 1, 'UM/1/WAW/2026', 'WAW'), (2, 20, 2, 
 insert into nex_wyp_umowyFv values (1, 1, null, null), (2, 2, null, null);
 
 insert into nex_wyp_uprawnienia values ('Kowalski Jan', '91107001');
+
+insert into sl_Magazyn values (1, 'MAG', 'Magazyn główny');
+insert into tw__Towar values (3, 'FOTELIK', 'Fotelik dziecięcy', '', 'szt.');
+insert into sl_StawkaVAT values (1, '23'), (2, '8');

@@ -21,6 +21,7 @@ namespace Program
         protected override void OnLoad(EventArgs e)
         {
             Text = rodzajWydruku;
+            Size = new Size(800, 900);
             string polacz = AppSettingManager.PolaczenieSql();
             SqlDataAdapter da = new SqlDataAdapter("select dok_nrpelny, dok_dataWystawienia, dok_wartoscBrutto, dok_uwagi, kh_NazwaPelna from nex_wyp_dokumenty"
                 + " left join nex_wyp__kontrahenci on kh_Id=dok_khid where dok_id=@id", polacz);
