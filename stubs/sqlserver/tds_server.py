@@ -70,13 +70,7 @@ def translate(sql, texts):
             return False
         w = words[j]
         if step < 0 and w == ')':
-            depth = 0
-            while j >= 0:
-                depth += words[j] == ')'
-                depth -= words[j] == '('
-                if depth == 0:
-                    break
-                j -= 1
+            j = matching(j, -1)
             if j > 0 and words[j - 1].lower() in ('isnull', 'ifnull'):
                 return textual(words[j + 1:i - 1])
             return j > 0 and words[j - 1].lower() in ('char', 'nchar', 'str', 'replace', 'ltrim', 'rtrim', 'convert', 'cast')
@@ -86,15 +80,19 @@ def translate(sql, texts):
             return True
         if step > 0 and j + 1 < len(words) and words[j + 1] == '(':
             if w.lower() == 'isnull':
-                depth, end = 0, j + 1
-                while end < len(words):
-                    depth += (words[end] == '(') - (words[end] == ')')
-                    if depth == 0:
-                        break
-                    end += 1
-                return textual(words[j + 2:end])
+                return textual(words[j + 2:matching(j + 1, 1)])
             return w.lower() in ('char', 'nchar', 'str', 'replace', 'ltrim', 'rtrim')
         return textual([w])
+
+    def matching(j, step):
+        # the index of the parenthesis that closes (step 1) or opens (step -1) the one at words[j]
+        depth = 0
+        while 0 <= j < len(words):
+            depth += (words[j] == '(') - (words[j] == ')')
+            if depth == 0:
+                break
+            j += step
+        return j
 
     def textual(operands):
         # isnull(a, b) is a string when a literal or a text column stands in it
