@@ -87,20 +87,19 @@ namespace Tests
         [Fact]
         public void TestReceipt_InCp1250WithoutUnitsAndPaymentForms()
         {
-            using (Device printer = Device.Posnet(7))
+            using (Device printer = Device.Posnet(7, false))
                 Gui.Run(() =>
                 {
                     Settings.Reset();
                     var form = TestDocument("7");
                     Gui.Field<ComboBox>(form, "cbKodowanie").Text = "Kodowanie - CP1250";
-                    Gui.Field<CheckBox>(form, "chBezPolskichZnakow").Checked = true;
                     Gui.Field<CheckBox>(form, "chInicjaly").Checked = false;
                     Gui.Field<ComboBox>(form, "cbDodawaniePozycji").Text = "Bez jednostki miary";
                     Gui.Field<ComboBox>(form, "cbZapisParagonu").Text = "Bez form płatności (zawsze gotówka)";
                     Test(form);
                     string frames = printer.Received;
                     Assert.Contains("-> 0;1$h#PA 123456/MAGaa/13/1900[CR]", frames);
-                    Assert.Contains("1$lTowarTestowy_A aescolzz[CR]1.123[CR]A/1.23/1.38/", frames);
+                    Assert.Contains("1$lTowarTestowy_A ąęśćółżź[CR]1.123[CR]A/1.23/1.38/", frames);
                     Assert.Contains("1;0$e [CR]1.38/1.38/", frames);
                     Assert.DoesNotContain("ODRZUCONO", frames);
                     form.Close();

@@ -177,6 +177,7 @@ namespace pl.pelromex.PosnetThermalLibrary
             try
             {
                 sp = new SerialPort(com, predkosc, parzystosc, bityDanych);
+                sp.Encoding = kodowanieDrukarki;
                 sp.Open();
                 // Mono's SerialPort does not implement DiscardNull; the printer's replies carry no null bytes.
                 try { sp.DiscardNull = true; } catch (NotImplementedException) { }
