@@ -62,6 +62,9 @@ namespace Studio.Data.MySql
             if (string.IsNullOrEmpty(where) == false)
                 returned += " WHERE " + where;
 
+            if (string.IsNullOrEmpty(group) == false)
+                returned += " GROUP BY " + group;
+
             if (string.IsNullOrEmpty(order) == false)
                 returned += " ORDER BY " + order;
 
@@ -70,9 +73,6 @@ namespace Studio.Data.MySql
                 limit = offset.ToString() + "," + count.ToString();
             else if (count > 0)
                 limit = count.ToString();
-
-            if (string.IsNullOrEmpty(group) == false)
-                returned += " GROUP BY " + group;
 
             if (string.IsNullOrEmpty(limit) == false)
                 returned += " LIMIT " + limit;
