@@ -149,8 +149,11 @@ namespace Tests
                 Gui.Call(form, "oProgramie_Click", form, EventArgs.Empty);
                 Gui.Pump();
                 frmAbout about = Application.OpenForms.OfType<frmAbout>().Single();
-                Assert.Contains(EntryProduct + "\nWersja: ", string.Join("\n", about.Controls[0].Controls.Cast<Control>().Select(c => c.Text)));
-                about.Controls[0].Controls.OfType<Button>().Single().PerformClick();
+                string version = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(System.Reflection.AssemblyFileVersionAttribute), false).Cast<System.Reflection.AssemblyFileVersionAttribute>().Single().Version;
+                Assert.Contains(EntryProduct + "\nWersja: " + version + "\n", string.Join("\n", about.Controls[0].Controls.Cast<Control>().Select(c => c.Text)));
+                Button zamknij = about.Controls[0].Controls.OfType<Button>().Single();
+                Assert.True(zamknij.Visible && about.ClientRectangle.Contains(about.RectangleToClient(zamknij.RectangleToScreen(zamknij.ClientRectangle))));
+                zamknij.PerformClick();
                 Gui.Pump();
                 Assert.True(about.IsDisposed);
 

@@ -17,6 +17,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.GUI.UserControl
 
         public conAbout()
         {
+            this.Size = new Size(435, 325);
             this.lblInfo.AutoSize = true;
             this.lblInfo.BackColor = Color.Transparent;
             this.lblInfo.Location = new Point(48, 120);
@@ -48,7 +49,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.GUI.UserControl
         {
             AssemblyInfoReaderResult info = Environment.GetAssemblyInfo();
             this.lblInfo.Text = info.Product + "\n" +
-                                "Wersja: " + info.Version + "\n" +
+                                "Wersja: " + info.FileVersion + "\n" +
                                 info.Description + "\n" +
                                 info.Company + "\n" +
                                 info.Copyright;
