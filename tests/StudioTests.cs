@@ -74,7 +74,7 @@ namespace Tests
         [Fact]
         public void DataManager_BuildsQueriesWithItsLimitRules()
         {
-            Assert.Equal("SELECT a FROM t WHERE x=1 ORDER BY a GROUP BY a LIMIT 2,5", DataManager.Select("t", "a", "x=1", "a", 5, 2, "a"));
+            Assert.Equal("SELECT a FROM t WHERE x=1 GROUP BY a ORDER BY a LIMIT 2,5", DataManager.Select("t", "a", "x=1", "a", 5, 2, "a"));
             Assert.Equal("SELECT * FROM t LIMIT 5", DataManager.Query("t", "", "", 5, 6));
             Assert.Equal("SELECT * FROM t", DataManager.Query("t"));
             Assert.Equal("INSERT INTO t (a) VALUES (1)", DataManager.Insert("t", "a", "1"));
@@ -103,6 +103,7 @@ namespace Tests
                 Assert.Equal(1, DataManager.Fill(DataManager.GetAdapter(DataManager.GetCommand(DataManager.Query("studio_test", "nazwa like 'Ł%'"))), table));
                 Assert.Equal(1, filled);
                 Assert.Equal("Łódź", table.Rows[0]["nazwa"]);
+                Assert.Equal(2, DataManager.Fill(DataManager.GetAdapter(DataManager.GetCommand(DataManager.Select("studio_test", "nazwa, count(*)", "", "nazwa", 0, 0, "nazwa"))), new System.Data.DataTable()));
             }
             finally
             {
@@ -167,6 +168,8 @@ namespace Tests
             Assert.Contains("Treść błędu: wewn", text);
             Assert.Contains("klucz: wartosc", text);
             Assert.Equal(2, text.Split(new[] { "aplikacja: apka" }, StringSplitOptions.None).Length - 1);
+            ErrorLog.WriteFileLog("/nonexistent/dir/log.txt", thrown, "apka", "http://x");
+            Assert.False(File.Exists("/nonexistent/dir/log.txt"));
         }
 
         [Fact]
@@ -181,12 +184,6 @@ namespace Tests
             Assert.Equal(System.Diagnostics.EventLogEntryType.Error, entry.EntryType);
             Assert.Contains("Błąd w: http://x/strona\nTreść błędu: błąd zdarzenia", entry.Message);
             Assert.Throws<NullReferenceException>(() => ErrorLog.WriteSystemLog(new Exception("nie rzucony"), "StudioTests", ""));
-        }
-
-        [Fact]
-        public void ErrorLog_FileLogSwallowsBadPath()
-        {
-            ErrorLog.WriteFileLog("/nonexistent/dir/log.txt", new Exception("x"), "a", "u");
         }
 
         [Fact]
