@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using AssemblyBuilderAccess = System.Reflection.Emit.AssemblyBuilderAccess;
 using System.Windows.Forms;
 using Studio.Projects.ALBEVO.Cacadu.Common.GUI;
 using Studio.Projects.ALBEVO.Cacadu.GUI;
@@ -75,7 +77,14 @@ namespace Tests
                 string original = File.ReadAllText(config);
                 try
                 {
-                    File.WriteAllText(config, original.Replace("<name>CacaduTextDecoder</name>\n    <visible>true</visible>", "<name>CacaduTextDecoder</name>\n    <visible>false</visible>"));
+                    File.WriteAllText(config, original.Replace("<name>CacaduTextDecoder</name>\n    <visible>true</visible>", "<name>CacaduTextDecoder</name>\n    <visible>false</visible>")
+                        .Replace("</AppConfig>", "<Plugin><name>Cacadu.Dotted.Plugin</name><visible>false</visible></Plugin></AppConfig>"));
+                    // a plugin whose assembly name holds dots is found in the config under its whole name
+                    string dotted = Path.Combine(Path.GetTempPath(), "cacadu-dotted-" + Guid.NewGuid());
+                    var builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Cacadu.Dotted.Plugin"), AssemblyBuilderAccess.Save, Directory.CreateDirectory(dotted).FullName);
+                    builder.DefineDynamicModule("Cacadu.Dotted.Plugin", "Cacadu.Dotted.Plugin.dll").DefineType("Mode", TypeAttributes.Public, typeof(RegistrationCardTextDecoderExecuterModeTFSDM)).CreateType();
+                    builder.Save("Cacadu.Dotted.Plugin.dll");
+                    Assert.False(new PluginManager().LoadPlugins(dotted, PluginManager.PluginObjectActivateType.IExecuterMode).Single().Visible);
                     PluginManager.SetPlugins(new PluginManager().LoadPlugins(Studio.Projects.ALBEVO.Cacadu.Common.Environment.GetPluginDirectory()));
                     Assert.False(PluginManager.GetPluginByAssemblyName("CacaduTextDecoder").Visible);
                     Assert.DoesNotContain(PluginManager.GetPlugins(true), p => p.FileAssembly.GetName().Name == "CacaduTextDecoder");

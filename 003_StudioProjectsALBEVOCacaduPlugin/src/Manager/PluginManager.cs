@@ -143,7 +143,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Manager
                                 {
                                     // The config row is matched on the assembly's simple name, not
                                     // the file name.
-                                    string pluginName = Path.GetFileNameWithoutExtension(fileAssembly.GetName().Name);
+                                    string pluginName = fileAssembly.GetName().Name;
 
                                     AppConfig.PluginRow pluginConfigSection = pluginConfig.FindByname(pluginName);
                                     if (StringManipulation.IsSet (pluginConfigSection))
