@@ -87,6 +87,16 @@ namespace Tests
                         Click(form, "tbtWypiszSI", 0);
                         Assert.Equal("Do umowy UM/1/WAW/2026 wystawiono już dokument " + number, refused.Message);
                         Assert.Equal(104L, Scalar("select max(dok_id) from nex_wyp_dokumenty"));
+
+                        // an update after the save that fails (here the status column is gone) is reported
+                        Scalar("alter table nex_wyp__rezerwacje rename column rez_status to rez_stan");
+                        Gui.DialogSeen linkError = null;
+                        Settings["programUzytkownikNazwiskoImie"] = "Kowalski Jan";
+                        Gui.OnNextMessageBox("Yes");
+                        Gui.OnNextDialog(w => { linkError = Gui.OnNextMessageBox("OK"); Gui.Field<Button>(w, "btZapisz").PerformClick(); }, f => f is Program.fv);
+                        Gui.OnNextDialog(d => d.Close(), f => f is Program.Drukuj);
+                        Click(form, "tbtWypiszSI", 1);
+                        Assert.StartsWith("Błąd powiązania dokumentu z umową: \r\n", linkError.Message);
                         form.Close();
                     });
                 }

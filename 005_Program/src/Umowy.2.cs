@@ -18,7 +18,7 @@ namespace Program
         /// </summary>
         private void tbtWypiszZk_Click(object sender, EventArgs e)
         {
-            // Every failure inside this handler, including a missing current row, is swallowed by
+            // Every failure inside this handler, including a missing current row, is shown by
             // the outer catch. The list is still refreshed only when the body runs to the end.
             try
             {
@@ -90,20 +90,20 @@ namespace Program
                                         SqlCommand cmdMax = new SqlCommand(wyslijFv, polaczMax);
                                         cmdMax.Parameters.AddWithValue("@idfv", f.dok_id);
                                         // The contract-to-document link is stored in
-                                        // nex_wyp_umowyFv by umof_id. If the update fails, it is
-                                        // swallowed and the order exists without a link.
+                                        // nex_wyp_umowyFv by umof_id. If the update fails, its error
+                                        // is shown and the order exists without a link.
                                         cmdMax.Parameters.AddWithValue("@umofId", dgvUmowy.CurrentRow.Cells["umof_id"].FormattedValue.ToString());
                                         cmdMax.Parameters.AddWithValue("@rezId", f.zl_id);
                                         cmdMax.ExecuteNonQuery();
                                     }
-                                    catch { }
+                                    catch (Exception ex) { MessageBox.Show("Błąd powiązania dokumentu z umową: \r\n" + ex.Message); }
                                     polaczMax.Close();
                                 }
                             }
                             catch { }
 
-                            // Printing is offered even if the link update failed, but only when
-                            // the order window returned OK.
+                            // Printing is offered even if the link update failed (after its
+                            // message), but only when the order window returned OK.
                             if (Properties.Settings.Default.OknoSprzedazFVDrukujPoZapisie)
                             {
                                 Drukuj dr = new Drukuj();
@@ -172,7 +172,7 @@ namespace Program
                             }
                             catch { }
                             dokument = (InsERT.SuDokument)sb.SuDokumentyManager.DodajZK();
-                            dokument.KontrahentId = Convert.ToInt16(dgvUmowy.CurrentRow.Cells["umo_idkh"].Value.ToString());
+                            dokument.KontrahentId = Convert.ToInt32(dgvUmowy.CurrentRow.Cells["umo_idkh"].Value.ToString());
                             dokument.LiczonyOdCenNetto = false;
                             dokument.Uwagi = "do umowy nr: " + dgvUmowy.CurrentRow.Cells["umo_nrpelny"].Value.ToString();
                             // The main rental line uses the gross price before discount, the
@@ -223,14 +223,12 @@ namespace Program
                                     if (nazwa.Length > 50)
                                     {
                                         nazwa = nazwa.Remove(50);
-                                        // The description and unit here come from the main
-                                        // contract row, not from the child row.
-                                        opis = "Wynajem " + dgvUmowy.CurrentRow.Cells["pojazd"].FormattedValue.ToString();
+                                        opis = "Wynajem " + drw.Cells["pojazd"].FormattedValue.ToString();
                                     }
                                     pozycja = dokument.Pozycje.DodajUslugeJednorazowa();
                                     pozycja.UslJednNazwa = nazwa;
                                     pozycja.Opis = opis;
-                                    pozycja.Jm = dgvUmowy.CurrentRow.Cells["jednostka"].FormattedValue.ToString();
+                                    pozycja.Jm = drw.Cells["Jednostka"].FormattedValue.ToString();
                                     pozycja.CenaBruttoPrzedRabatem = ceb;
                                     pozycja.RabatProcent = rab;
                                     pozycja.IloscJm = cs;
@@ -388,7 +386,7 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                                         cmdMax1.Parameters.AddWithValue("@rezId", dgvUmowy.CurrentRow.Cells["rez_id"].FormattedValue.ToString());
                                         cmdMax1.ExecuteNonQuery();
                                     }
-                                    catch { }
+                                    catch (Exception ex) { MessageBox.Show("Błąd powiązania dokumentu z umową: \r\n" + ex.Message); }
                                     polaczMax1.Close();
                                 }
                             }
@@ -413,10 +411,10 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                     }
                 }
                 // Refreshes the contract list. Early returns skip this, and so does any exception
-                // caught by the outer catch.
+                // shown by the outer catch.
                 button3_Click(null, null);
             }
-            catch { }
+            catch (Exception ex) { MessageBox.Show("Błąd: \r\n" + ex.Message); }
         }
     }
 }

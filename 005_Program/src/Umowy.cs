@@ -118,7 +118,8 @@ namespace Program
                                 el.wypisz(dgvUmowy.CurrentRow.Cells["umof_id"].Value.ToString(), dok_typSI, dok_typZO, "1");
                                 el.aktualizuj(dgvUmowy.CurrentRow.Cells["umo_nrpelny"].Value.ToString(), dok_typZO, dgvUmowy.CurrentRow.Cells["umof_id"].Value.ToString(), dok_typSI);
                             }
-                            catch { MessageBox.Show("Doinstaluj bezpłatny dodatek: Sfera Serwis GT2 dla enova \r\ndostępny na stronie www produktu "); }
+                            catch (Exception ex) when (ex is System.IO.FileNotFoundException || ex is TypeLoadException) { MessageBox.Show("Doinstaluj bezpłatny dodatek: Sfera Serwis GT2 dla enova \r\ndostępny na stronie www produktu "); }
+                            catch (Exception ex) { MessageBox.Show("Błąd: \r\n" + ex.Message); }
                         }
                         else
                         {
@@ -161,13 +162,13 @@ namespace Program
                                             zapytanie.Parameters.AddWithValue("@zl_id", element.zl_id);
                                             zapytanie.ExecuteNonQuery();
                                         }
-                                        catch { }
+                                        catch (Exception ex) { MessageBox.Show("Błąd powiązania dokumentu z umową: \r\n" + ex.Message); }
                                         conn.Close();
                                     }
                                 }
                                 catch { }
                                 // Printing runs whenever the form returns OK, even if dok_id is
-                                // empty or the link update failed.
+                                // empty or the link update failed (after its message).
                                 if (Properties.Settings.Default.OknoSprzedazFVDrukujPoZapisie == true)
                                 {
                                     new Drukuj() { rodzajWydruku = "Sprzedaż - Sprzedaż inna", id = element.dok_id }.ShowDialog();
@@ -180,7 +181,7 @@ namespace Program
                 // processed.
                 button3_Click(null, null);
             }
-            catch { }
+            catch (Exception ex) { MessageBox.Show("Błąd: \r\n" + ex.Message); }
         }
     }
 }
