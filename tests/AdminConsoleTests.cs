@@ -96,6 +96,17 @@ namespace Tests
             Studio.Projects.ALBEVO.Cacadu.Plugin.Library.RegistrationCardTextDecoder.GetFromZetoRegistrationCard(card).WriteXml(expected);
             Assert.Equal(File.ReadAllText(expected), File.ReadAllText(output));
             Assert.Contains("<NumerDR>BA 1234567</NumerDR>", File.ReadAllText(output));
+
+            // a bare file name is written to the working folder
+            string folder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Path.GetTempPath());
+            try
+            {
+                File.Delete("tfsdm-wynik.xml");
+                Assert.Equal("Program został uruchomiony!\n\nProgram zakończył działanie!", RunBehindLicence("o=run", "n=CacaduTextDecoder", "m=tfsdm", TextDecodingTests.Data("card.txt"), "tfsdm-wynik.xml"));
+                Assert.Equal(File.ReadAllText(expected), File.ReadAllText("tfsdm-wynik.xml"));
+            }
+            finally { Directory.SetCurrentDirectory(folder); }
         }
 
         [Fact]

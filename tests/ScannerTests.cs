@@ -81,6 +81,20 @@ namespace Tests
                 RaiseDataReceived(port, Size("card.txt"));
                 Assert.Equal("BA 1234567", result.NumerDR);
 
+                // a card whose second half comes a moment after the first is read whole
+                string text = File.ReadAllText(TextDecodingTests.Data("card.txt")), first = Path.GetTempFileName(), second = Path.GetTempFileName();
+                File.WriteAllText(first, text.Substring(0, 100));
+                File.WriteAllText(second, text.Substring(100));
+                result = null;
+                scanner.Send(first);
+                Assert.True(Gui.WaitFor(() => port.BytesToRead == 100));
+                Task read = Task.Run(() => RaiseDataReceived(port, 100));
+                Thread.Sleep(40);
+                scanner.Send(second);
+                read.Wait();
+                Assert.Null(error);
+                Assert.Equal("BA 1234567", result.NumerDR);
+
                 scanner.Send(TextDecodingTests.Data("card_damaged.txt"));
                 RaiseDataReceived(port, Size("card_damaged.txt"));
                 Assert.Equal("Błąd dekompresji danych kodu AZTEC", error);
@@ -106,6 +120,19 @@ namespace Tests
                 Gui.Call(mode, "__Scanner_RegistrationCardReciveCompleted", null, received);
                 Assert.True(run.Wait(10000));
                 Assert.Contains("<NumerDR>BA 1234567</NumerDR>", File.ReadAllText(output));
+
+                // a serial error ends the wait (here for a bare file name, the working folder's) with its
+                // message, thrown on the caller's thread
+                Task failed = Task.Run(() => mode.Run(new[] { "ssdm-wynik.xml" }));
+                Assert.False(failed.Wait(1000));
+                var frame = (SerialErrorReceivedEventArgs)typeof(SerialErrorReceivedEventArgs).GetConstructors(Any)[0].Invoke(new object[] { SerialError.Frame });
+                Task.Run(() => Gui.Call(mode, "__ScannerDecoder_RegistrationCardErrorRecived", null, new RegistrationCardScannerDecoderErrorSerialRecivedEventArgs(frame))).Wait();
+                Assert.Equal("The hardware detected a framing error.", Assert.Throws<AggregateException>(() => failed.Wait(10000)).InnerException.Message);
+                // so does text the decoder refuses
+                Task refused = Task.Run(() => mode.Run(new[] { output }));
+                Assert.False(refused.Wait(1000));
+                Task.Run(() => Gui.Call(mode, "__ScannerDecoder_RegistrationCardErrorDataRecived", null, new RegistrationCardErrorDataRecivedEventArgs("Błąd dekompresji danych kodu AZTEC"))).Wait();
+                Assert.Equal("Błąd dekompresji danych kodu AZTEC", Assert.Throws<AggregateException>(() => refused.Wait(10000)).InnerException.Message);
             }
         }
 

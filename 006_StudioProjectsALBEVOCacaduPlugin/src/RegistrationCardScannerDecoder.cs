@@ -215,19 +215,25 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library
             RegistrationCardScannerDecoderReciveCompletedEventArgs dt = null;
             bool closePort = false;
 
-            // An Eof event carries no data to decode, but it still reaches the port check below.
-            if (e.EventType != SerialData.Eof)
+            // An Eof event, or one for bytes an earlier event has read, carries no data to decode,
+            // but it still reaches the port check below.
+            if (e.EventType != SerialData.Eof && __port.BytesToRead > 0)
             {
                 // The data is read on the serial port's worker thread, so subscribers are also
                 // called on that thread, not the UI thread.
                 string data = __port.ReadExisting();
+                // A card's text arrives in several chunks: read on until the port stays quiet.
+                System.Threading.Thread.Sleep(100);
+                while (__port.BytesToRead > 0)
+                {
+                    data += __port.ReadExisting();
+                    System.Threading.Thread.Sleep(100);
+                }
 
                 RegistrationCardTextDecoder decoder = new RegistrationCardTextDecoder();
                 MivoTia.RegistrationCard card = null;
                 try
                 {
-                    // ReadExisting returns only what has arrived so far, so one card may come
-                    // split across several events and fail to decode.
                     card = decoder.Decode(data);
                 }
                 catch (Exception exEx)

@@ -97,6 +97,10 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library
         private void __StartScanningProcess()
         {
             //Start od pobrania danych ze skanera i wywoałania odpowiedniej metody aktualizacji danych formularza
+            if (__progressBarForm != null)
+            {
+                __progressBarForm.Dispose();
+            }
             __progressBarForm = new frmProgress(__CancelScanningProcess);
             __progressBarForm.FormClosed += __progressBarForm_FormClosed;
             __progressBarForm.SetProgressInfo("Rozpocznij skanowanie dowodu rejestracyjnego!");

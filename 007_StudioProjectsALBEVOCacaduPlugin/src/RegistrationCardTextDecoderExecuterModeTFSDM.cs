@@ -88,9 +88,8 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library
         private void __ValidateSaveFilePath(String filePath)
         {
             String directoryPath = String.Empty;
-            // A bare file name gives an empty directory path, which DirectoryInfo rejects with an
-            // exception.
-            directoryPath = Path.GetDirectoryName(filePath);
+            // A bare file name stands for the working folder.
+            directoryPath = Path.GetDirectoryName(Path.GetFullPath(filePath));
             DirectoryInfo directorySave = new DirectoryInfo(directoryPath);
             if (!directorySave.Exists)
             {

@@ -71,6 +71,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library
                 // ShowDialog blocks here, but the timer and the worker's completion still run on
                 // this UI thread through the dialog's message loop.
                 this.__progressBarForm.ShowDialog();
+                this.__progressBarForm.Dispose();
             }
         }
 

@@ -23,6 +23,10 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library.ExecuterMode
         /// loop.
         /// </summary>
         private bool __SilentModeResultScanResultNotRecived = true;
+        /// <summary>
+        /// A scanner error kept by the decoder's handlers; the waiting loop throws it on the caller's thread.
+        /// </summary>
+        private Exception __SilentModeError;
         private string __ExecutionMethodParameters;
         private string __SilentModeResultSaveFilePath;
 
@@ -63,7 +67,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library.ExecuterMode
         private void __ValidateFilePath(string resultSaveFilePath, bool deleteFile)
         {
             string filePath = string.Empty;
-            filePath = System.IO.Path.GetDirectoryName(resultSaveFilePath);
+            filePath = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(resultSaveFilePath));
             System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(filePath);
             if (!di.Exists)
             {
@@ -83,12 +87,14 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library.ExecuterMode
         {
             //Start od pobrania danych ze skanera i wywoałania odpowiedniej zapisu danych
             __SilentModeResultScanResultNotRecived = true;
+            __SilentModeError = null;
             RegistrationCardScannerDecoder __scannerDecoder = new RegistrationCardScannerDecoder();
             __scannerDecoder.RegistrationCardErrorSerialRecived += __ScannerDecoder_RegistrationCardErrorRecived;
+            __scannerDecoder.RegistrationCardErrorDataRecived += __ScannerDecoder_RegistrationCardErrorDataRecived;
             __scannerDecoder.RegistrationCardReciveCompleted += __Scanner_RegistrationCardReciveCompleted;
             __scannerDecoder.DecodeAsynchronously();
-            // Blocks the calling thread until a result has been written. Errors are thrown on the
-            // decoder's thread, so on a serial error this loop never finishes.
+            // Blocks the calling thread until a result has been written or the scanner reported an
+            // error, which is then thrown here.
             while (__SilentModeResultScanResultNotRecived)
             {
                 System.Threading.Thread.Sleep(100);
@@ -97,6 +103,10 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library.ExecuterMode
                     try { Console.WriteLine(); }
                     catch (Exception) { }
                 }
+            }
+            if (__SilentModeError != null)
+            {
+                throw __SilentModeError;
             }
         }
         private void __Scanner_RegistrationCardReciveCompleted(object sender, RegistrationCardScannerDecoderReciveCompletedEventArgs e)
@@ -117,7 +127,14 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library.ExecuterMode
         private void __ScannerDecoder_RegistrationCardErrorRecived(object sender, RegistrationCardScannerDecoderErrorSerialRecivedEventArgs e)
         {
             string errMsg = RegistrationCardScannerDecoder.TranslateSerialRecivedError(e);
-            throw new Exception(errMsg);
+            __SilentModeError = new Exception(errMsg);
+            __SilentModeResultScanResultNotRecived = false;
+        }
+        private void __ScannerDecoder_RegistrationCardErrorDataRecived(object sender, RegistrationCardErrorDataRecivedEventArgs e)
+        {
+            e.ClosePort = true;
+            __SilentModeError = new Exception(e.ErrorMessage);
+            __SilentModeResultScanResultNotRecived = false;
         }
 
         #endregion
