@@ -33,10 +33,10 @@ namespace Tests
 
         static string Com(int number) { return Path.Combine(Directory.GetCurrentDirectory(), "COM" + number); }
 
-        /// <summary>A Posnet printer on a pty linked as COM{number} in the working folder; its log shows Mazovia or Windows-1250 letters.</summary>
-        public static Device Posnet(int number, bool mazovia = true)
+        /// <summary>A Posnet printer (or one switched off) on a pty linked as COM{number} in the working folder; its log shows Mazovia or Windows-1250 letters.</summary>
+        public static Device Posnet(int number, bool mazovia = true, bool switchedOff = false)
         {
-            return new Device(Path.Combine("posnet-printer", "posnet_printer.py"), (mazovia ? "--mazovia " : "") + "--link \"" + Com(number) + "\" --log \"{log}\"", Com(number));
+            return new Device(Path.Combine("posnet-printer", "posnet_printer.py"), (mazovia ? "--mazovia " : "") + (switchedOff ? "--wylaczona " : "") + "--link \"" + Com(number) + "\" --log \"{log}\"", Com(number));
         }
 
         /// <summary>A Novitus printer on TCP 127.0.0.1:{port} and on a pty linked as COM{number} in the working folder.</summary>

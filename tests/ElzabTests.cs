@@ -171,8 +171,9 @@ namespace Tests
             Assert.Equal("25", posnet.sumaKontrolna("\x1bP1$lŁ"));
             using (Device printer = Device.Posnet(7))
             {
-                posnet.podlaczDoPortu("COM7", 9600, System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One);
+                posnet.podlaczDoPortu("COM7", 9600, System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.Two);
                 Assert.True(posnet.locCzyPortOtwarty);
+                Assert.Equal(System.IO.Ports.StopBits.Two, Gui.Field<System.IO.Ports.SerialPort>(posnet, "sp").StopBits);
                 posnet.rozpocznijParagon(PosnetThermal.TrybDzialania.onLine, 5, "X");
                 Assert.True(posnet.dle_OnLine && !posnet.dle_BrakPapieru && !posnet.dle_BladMechanizmuSterownika);
                 posnet.sprzedajTowar(1, "Kawa", "szt", 2, "A", 10, 10);
@@ -184,9 +185,27 @@ namespace Tests
                 // the refused line still counts in the library's total, so the printer refuses the close
                 posnet.zakonczParagon(" AB", "X");
                 Assert.False(posnet._transakcjaOk);
+                // deposits and a discount on the whole receipt go with dots; an issued deposit counts in the close
+                posnet.rozpocznijParagon(PosnetThermal.TrybDzialania.onLine, 5, "Y");
+                posnet.obsluzOpakowania(PosnetThermal.TrybyKaucji.kaucjaWydana, "Butelka", 2.5, 0.5);
+                posnet.zakonczParagon(2.5, 0, " AB", 1, 0, 0, 0, "Y", "");
                 posnet.zamknijPort();
+                Assert.Contains("-> 10$l1[CR]2.5[CR]P/0.5/0/", printer.Received);
+                Assert.Contains("[CR]0.00/2.5/0.00/0/0/0/0/1.25/0/", printer.Received);
                 Assert.Contains("-> 0;1$h#X[CR]FF", printer.Received);
                 Assert.Contains("ODRZUCONO (błąd 27): TOTAL 23.00, suma pozycji 18.00", printer.Received);
+            }
+            // a printer that is switched off: the reads time out and the receipt is not confirmed
+            using (Device printer = Device.Posnet(8, switchedOff: true))
+            {
+                posnet.podlaczDoPortu("COM8", 9600, System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One);
+                posnet.rozpocznijParagon(PosnetThermal.TrybDzialania.onLine, 5, "Z");
+                Assert.True(posnet.dle_PrzekroczonyCzasOdczytu);
+                posnet.sprzedajTowar(1, "Kawa", "szt", 1, "A", 10, 0);
+                Assert.True(posnet.enq_timeOut);
+                posnet.zakonczParagon(" AB", "Z");
+                Assert.False(posnet._transakcjaOk);
+                posnet.zamknijPort();
             }
         }
     }

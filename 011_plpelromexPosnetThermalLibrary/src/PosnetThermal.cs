@@ -176,7 +176,7 @@ namespace pl.pelromex.PosnetThermalLibrary
         {
             try
             {
-                sp = new SerialPort(com, predkosc, parzystosc, bityDanych);
+                sp = new SerialPort(com, predkosc, parzystosc, bityDanych, bityStopu);
                 sp.Encoding = kodowanieDrukarki;
                 sp.Open();
                 // Mono's SerialPort does not implement DiscardNull; the printer's replies carry no null bytes.
@@ -545,7 +545,7 @@ namespace pl.pelromex.PosnetThermalLibrary
             //P[/] 
             //[CENA] 
             //[/0/]
-            komenda = cESC + cP + (int)tryb + "$l1" + cCR + ilosc.ToString() + cCR + "P/" + cena.ToString() + "/0/";
+            komenda = cESC + cP + (int)tryb + "$l1" + cCR + ilosc.ToString().Replace(",", ".") + cCR + "P/" + cena.ToString().Replace(",", ".") + "/0/";
             if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | opakowanie ---> " + komenda);
 
             switch (standard)
@@ -558,8 +558,8 @@ namespace pl.pelromex.PosnetThermalLibrary
                     break;
             }
 
-            // Only a collected deposit and a void of a collected deposit change the local sums.
-            // Issued deposits (kaucjaWydana) leave wartoscKaucjiWydanych unchanged.
+            // Collected and issued deposits, and their voids, change the local sums that
+            // zakonczParagon sends.
             if (tryb == TrybyKaucji.kaucjaPobrana)
             {
                 nrPozycjiKaucjiPobranych++;
@@ -570,6 +570,19 @@ namespace pl.pelromex.PosnetThermalLibrary
             if (tryb == TrybyKaucji.kaucjaStornoKaucjiPobranej)
             {
                 wartoscKaucjiPobranych -= Math.Round((ilosc * cena), 2);
+                ogolnaIloscPozycjiParagonu--;
+            }
+
+            if (tryb == TrybyKaucji.kaucjaWydana)
+            {
+                nrPozycjiKaucjiWydanych++;
+                wartoscKaucjiWydanych += Math.Round((ilosc * cena), 2);
+                ogolnaIloscPozycjiParagonu++;
+            }
+
+            if (tryb == TrybyKaucji.kaucjaStornoKaucjiWydanej)
+            {
+                wartoscKaucjiWydanych -= Math.Round((ilosc * cena), 2);
                 ogolnaIloscPozycjiParagonu--;
             }
 
@@ -618,6 +631,19 @@ namespace pl.pelromex.PosnetThermalLibrary
                 ogolnaIloscPozycjiParagonu--;
             }
 
+            if (tryb == TrybyKaucji.kaucjaWydana)
+            {
+                nrPozycjiKaucjiWydanych++;
+                wartoscKaucjiWydanych += Math.Round((ilosc * cena), 2);
+                ogolnaIloscPozycjiParagonu++;
+            }
+
+            if (tryb == TrybyKaucji.kaucjaStornoKaucjiWydanej)
+            {
+                wartoscKaucjiWydanych -= Math.Round((ilosc * cena), 2);
+                ogolnaIloscPozycjiParagonu--;
+            }
+
             odczytajDle();
             odczytajStatusEnq();
             if (logIntoFile) log.zapiszDoLogu(" ------ " + DateTime.Now + " | KONIEC OPAKOWANIE  innova ----------------------------------------------");
@@ -647,7 +673,7 @@ namespace pl.pelromex.PosnetThermalLibrary
             komenda = cESC + cP + "2;0;0;" + typRabatuNiezaleznego + ";" + jestGotowka.ToString() + ";" + jestKarta.ToString() +
                 ";" + jestCzek.ToString() + ";" + jestBon.ToString() + ";0;0;0$x" + kodKasyIKasjera + cCR + "#" + nrSystemowy + cCR + numerKartyKlienta + cCR + cCR + cCR +
                 cCR + cCR + cCR + cCR + kropka(wartoscParagonu, 2) +
-                "/" + Math.Abs(rabatNaCalosc) + walutaGotowka + walutaKarta + walutaCzek + walutaBon + "/" + wartoscKaucjiPobranych.ToString().Replace(",", ".") + "/" + wartoscKaucjiWydanych.ToString().Replace(",", ".") + "/0/";
+                "/" + Math.Abs(rabatNaCalosc).ToString().Replace(",", ".") + walutaGotowka + walutaKarta + walutaCzek + walutaBon + "/" + wartoscKaucjiPobranych.ToString().Replace(",", ".") + "/" + wartoscKaucjiWydanych.ToString().Replace(",", ".") + "/0/";
             wyslijSekwencjeZZakonczeniem(komenda);
             // The total is cleared before the status query, so wartoscParagonu is 0 by the time
             // _transakcjaOk is set.
@@ -775,6 +801,8 @@ namespace pl.pelromex.PosnetThermalLibrary
             byte bNrBit = 0;
             try
             {
+                // Nothing came within timeOutDLE: the printer does not answer.
+                if (sp.BytesToRead == 0) throw new TimeoutException();
                 sp.Read(readBuffer, 0, readBuffer.Length);
                 timeOut = false;
                 bNrBit = readBuffer[0];
@@ -852,7 +880,9 @@ namespace pl.pelromex.PosnetThermalLibrary
 
             try
             {
-                // ReadByte returns -1 at end of stream; the cast turns this into 255.
+                // ReadByte returns -1 at end of stream; the cast turns this into 255. Nothing
+                // within the 100 ms above: the printer does not answer.
+                if (sp.BytesToRead == 0) throw new TimeoutException();
                 bufor = (byte)sp.ReadByte();
                 timeOut = false;
             }
@@ -1007,9 +1037,8 @@ namespace pl.pelromex.PosnetThermalLibrary
             }
             else
             {
-                // A reply with fewer than four fields is taken as success, including an empty
-                // reply.
-                _transakcjaOk = true;
+                // A reply with fewer than four fields, or none, does not confirm the transaction.
+                _transakcjaOk = false;
             }
             if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | STS LBERNRQ  <--- " + _status);
             return statusFS;

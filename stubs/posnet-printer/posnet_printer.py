@@ -6,6 +6,7 @@ folder (Mono opens port names relative to the working folder; start the program 
 of stubs/serial-shim). It checks each frame's checksum and answers what PosnetThermal reads:
 DLE with a status byte (on line, paper, no mechanism error), ENQ with a status byte (last command
 correct or not), the error-number query after a wrong command, and the transaction status query.
+With --wylaczona it stands for a printer that is switched off: it takes the bytes and answers nothing.
 It checks the sale lines and the receipt total, and logs every frame it receives.
 
     python3 posnet_printer.py --link ./COM5 [--log posnet.log]
@@ -134,6 +135,7 @@ def main():
     parser.add_argument('--link', required=True, help='path of the port name, e.g. ./COM5')
     parser.add_argument('--log', help='log file (default: standard output)')
     parser.add_argument('--mazovia', action='store_true', help='show Mazovia letters in the log')
+    parser.add_argument('--wylaczona', action='store_true', help='switched off: answer nothing')
     args = parser.parse_args()
 
     master, slave = pty.openpty()
@@ -148,7 +150,7 @@ def main():
     while True:
         data = os.read(master, 4096)
         buf, reply = printer.feed(buf + data)
-        if reply:
+        if reply and not args.wylaczona:
             os.write(master, reply)
 
 
