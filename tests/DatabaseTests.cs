@@ -45,7 +45,7 @@ namespace Tests
         /// Runs a program of the test folder, as a user who saved the given settings (its user.config, where
         /// Mono's settings provider keeps it, under a home folder of its own), and waits for it to end.
         /// </summary>
-        static int RunProgram(string exe, string settings, params string[] args)
+        static int RunProgram(string exe, string settings, int seconds, params string[] args)
         {
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe);
             string home = Path.Combine(Path.GetTempPath(), "home-" + Guid.NewGuid());
@@ -63,7 +63,7 @@ namespace Tests
             start.EnvironmentVariables["HOME"] = home;
             using (Process program = Process.Start(start))
             {
-                if (!program.WaitForExit(60000)) { program.Kill(); return -1; }
+                if (!program.WaitForExit(seconds * 1000)) { program.Kill(); return -1; }
                 return program.ExitCode;
             }
         }
@@ -78,7 +78,7 @@ namespace Tests
             {
                 try
                 {
-                    Assert.Equal(0, RunProgram("elzab.exe", Setting("com", "7") + Setting("czasOczekiwanie", "0"), Connection, "101", "1", "AB"));
+                    Assert.Equal(0, RunProgram("elzab.exe", Setting("com", "7") + Setting("czasOczekiwanie", "0"), 60, Connection, "101", "1", "AB"));
                     string frames = printer.Received;
                     Assert.Contains("-> 0;3$h#PA 101/WYP/2026 - AB[CR]", frames);
                     int first = frames.IndexOf("-> 1;$l Wynajem Skoda Octavia WX 12345[CR]3 doba[CR]A/50/150/0/");
@@ -89,6 +89,13 @@ namespace Tests
                     Assert.Contains(" $N 1234567890 [CR] ", frames);
                     Assert.Contains("paragon zamknięty, razem 311.50", frames);
                     Assert.Equal(1L, Scalar("select dok_DF from nex_wyp_dokumenty where dok_id = 101"));
+                    Assert.Equal(0L, Scalar("select dok_DF from nex_wyp_dokumenty where dok_id = 102"));
+
+                    // when the document's lines cannot be read, nothing is printed or marked: the form
+                    // shows the error and waits for the user (ended here after a while)
+                    Scalar("alter table nex_wyp__sl_vat rename to nex_wyp__sl_vat_x");
+                    Assert.Equal(-1, RunProgram("elzab.exe", Setting("com", "7") + Setting("czasOczekiwanie", "0"), 8, Connection, "102", "1", "AB"));
+                    Assert.DoesNotContain("102/WYP", printer.Received);
                     Assert.Equal(0L, Scalar("select dok_DF from nex_wyp_dokumenty where dok_id = 102"));
                 }
                 finally { sql.Kill(); }
@@ -104,13 +111,13 @@ namespace Tests
                 try
                 {
                     string settings = Setting("rodzajPolaczenia", "Połączenie przez IP (sieć)") + Setting("ip", "127.0.0.1") + Setting("port", "6101");
-                    Assert.Equal(0, RunProgram("novitus.exe", settings, Connection, "102", "1", "XY"));
+                    Assert.Equal(0, RunProgram("novitus.exe", settings, 60, Connection, "102", "1", "XY"));
                     Assert.Contains("<pozycja nazwa=\"Wynajem samochodu - doba\" ilosc=\"1\" jednostka=\"doba\" stawka=\"A\" cena=\"123\" akcja=\"sprzedaz\" />", printer.Received);
                     Assert.Contains("<platnosc typ=\"gotowka\" akcja=\"dodaj\" wartosc=\"123\">", printer.Received);
                     Assert.Contains("paragon PA 102/WYP/2026 zamknięty, razem 123.00, kasjer XY", printer.Received);
                     Assert.Equal(1L, Scalar("select dok_DF from nex_wyp_dokumenty where dok_id = 102"));
 
-                    Assert.Equal(0, RunProgram("novitus.exe", settings, Connection, "RD", "1", "XY"));
+                    Assert.Equal(0, RunProgram("novitus.exe", settings, 60, Connection, "RD", "1", "XY"));
                     Assert.Contains("raport dobowy za " + DateTime.Now.ToString("dd-MM-yyyy"), printer.Received);
                 }
                 finally { sql.Kill(); }

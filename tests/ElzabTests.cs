@@ -14,11 +14,22 @@ namespace Tests
             get { return (ApplicationSettingsBase)typeof(elzab.Form1).Assembly.GetType("elzab.Properties.Settings").GetProperty("Default").GetValue(null); }
         }
 
+        /// <summary>
+        /// The form shown. The test runner's own arguments stand where the connection and the id go, so
+        /// the document's two queries fail and say so.
+        /// </summary>
+        static elzab.Form1 Open()
+        {
+            var form = new elzab.Form1();
+            Gui.OnNextDialog(box => { Gui.OnNextMessageBox("OK"); Gui.Click(box, "OK"); }, f => f.GetType().Name == "MessageBoxForm");
+            form.Show();
+            return form;
+        }
+
         /// <summary>The form as started with id 0: the test document in both grids, no delay before the close.</summary>
         static elzab.Form1 TestDocument(string com)
         {
-            var form = new elzab.Form1();
-            form.Show();
+            var form = Open();
             Gui.Call(form, "tabeleId0");
             Gui.Field<DataGridView>(form, "dgvNaglowek").DataSource = Gui.Field(form, "tabelaNaglowek");
             Gui.Field<DataGridView>(form, "dgvPozycje").DataSource = Gui.Field(form, "tabelaPozycje");
@@ -39,8 +50,7 @@ namespace Tests
             Gui.Run(() =>
             {
                 Settings.Reset();
-                var form = new elzab.Form1();
-                form.Show();
+                var form = Open();
                 Assert.Equal("Połączenie przez COM/USB", Gui.Field<ComboBox>(form, "cbRodzaj").Text);
                 Assert.Equal("23%", Gui.Field<ComboBox>(form, "vatA").Text);
                 Assert.Equal("Kodowanie - Mazovia", Gui.Field<ComboBox>(form, "cbKodowanie").Text);
@@ -51,8 +61,7 @@ namespace Tests
                 Assert.True(form.IsDisposed);
 
                 Settings.Reload();
-                var again = new elzab.Form1();
-                again.Show();
+                var again = Open();
                 Assert.Equal("7", Gui.Field<TextBox>(again, "textComIP").Text);
                 Assert.Equal("Kodowanie - CP1250", Gui.Field<ComboBox>(again, "cbKodowanie").Text);
                 Assert.Equal("N/U", Gui.Field<ComboBox>(again, "vatG").Text);
@@ -80,6 +89,9 @@ namespace Tests
                     Assert.DoesNotContain("ODRZUCONO", frames);
                     Assert.EndsWith("dodano: TowarTestowy_A ąęśćółżź\r\nkończenie paragonu\r\nkoniec\r\n", Gui.Field<Control>(form, "laWynik").Text);
                     Assert.Contains("UDANE PODŁĄCZENIE DO PORTU", File.ReadAllText(Path.Combine(Path.GetTempPath(), "PosnetThermal.log")));
+                    // a second print in the same session carries the initials once
+                    Test(form);
+                    Assert.DoesNotContain("- AB -", printer.Received.Replace(" ", ""));
                     form.Close();
                 });
         }
@@ -134,6 +146,17 @@ namespace Tests
                     Assert.StartsWith("Dodawanie pozycji 1, cena i ilość nie może być zero\r\nBłąd wartości CENA", refused.Message);
                     Assert.DoesNotContain("$x", printer.Received);
                     Assert.Contains("ODRZUCONO (błąd 19)", printer.Received);
+                    Assert.Contains("paragon anulowany", printer.Received);
+
+                    // an error while printing (an empty quantity) cancels the started receipt too
+                    File.WriteAllText(printer.Log, "");
+                    lines.Rows[0]["cena"] = 1.0;
+                    lines.Rows[0]["ilosc"] = DBNull.Value;
+                    Gui.DialogSeen error = Gui.OnNextMessageBox("OK");
+                    Test(form);
+                    Assert.StartsWith("błąd Test_Click: ", error.Message);
+                    Assert.Contains("$h", printer.Received);
+                    Assert.Contains("paragon anulowany", printer.Received);
                     form.Close();
                 });
         }

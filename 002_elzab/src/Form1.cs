@@ -163,9 +163,11 @@ namespace elzab
                         MyDataAdapter.Fill(Tabela);
                         dgvNaglowek.DataSource = Tabela;
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        // Without the document nothing is printed on its own; the user sees why.
+                        MessageBox.Show(ex.Message);
+                        automat = "0";
                     }
                     try
                     {
@@ -183,9 +185,10 @@ namespace elzab
                         dgvPozycje.DataSource = Tabela;
 
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        MessageBox.Show(ex.Message);
+                        automat = "0";
                     }
                 }
                 // Automatic printing runs only for a real document. Id "0" always loads the test
@@ -308,6 +311,8 @@ namespace elzab
                         posnetTh.podlaczDoPortu("COM" + port, 9600, Parity.None, 8, StopBits.One);
                         if (posnetTh.locCzyPortOtwarty == true)
                         {
+                          try
+                          {
 
                             // "Brak" or an unknown value matches none of these, so no
                             // error-handling mode is set on the printer.
@@ -373,19 +378,18 @@ namespace elzab
                                 zuszko2 = bezPolskich(dgvNaglowek.Rows[0].Cells["dok_mnem"].Value.ToString() + " " + dgvNaglowek.Rows[0].Cells["dok_nrpelny"].Value.ToString());
                                 inicjaly = bezPolskich(inicjaly);
                             }
-                            // The field itself is changed here: "AB" becomes " - AB", or "" when
-                            // initials are off. The same text is appended to the header and to the
-                            // closing lines.
-                            inicjaly = " - " + inicjaly;
+                            // "AB" becomes " - AB", or "" when initials are off. The same text is
+                            // appended to the header and to the closing lines.
+                            string inicjalyParagonu = " - " + inicjaly;
                             if(chInicjaly.Checked==false)
                             {
-                                inicjaly = "";
+                                inicjalyParagonu = "";
                             }
 
 
                             // The receipt is opened with the number of grid rows as its line
                             // count.
-                            posnetTh.rozpocznijParagon(PosnetThermal.TrybDzialania.offLine, dgvPozycje.Rows.Count, zuszko2 + inicjaly);
+                            posnetTh.rozpocznijParagon(PosnetThermal.TrybDzialania.offLine, dgvPozycje.Rows.Count, zuszko2 + inicjalyParagonu);
 
                             // Lines are sent only when the printer reports itself online, with
                             // paper and no mechanism error.
@@ -485,15 +489,16 @@ namespace elzab
 
                                         }
                                     }
-                                     // When the printer rejects a line, the port is closed and the
-                                     // method returns. licznikBledow stays 1, so the document is
-                                     // not marked as fiscalised.
+                                     // When the printer rejects a line, the receipt is cancelled, the
+                                     // port is closed and the method returns. licznikBledow stays 1,
+                                     // so the document is not marked as fiscalised.
                                      if (posnetTh.enq_RozkazPoprawny == false)
                                         {
                                             MessageBox.Show("Dodawanie pozycji " + (r.Index + 1).ToString() + ", cena i ilość nie może być zero" + "\r\n" + posnetTh.bladRozkazu + "\r\n Pozycja: " + zuszko + " cena: " + u + " ilość: " + k);
 
                                         laWynik.Text = laWynik.Text+"Dodawanie pozycji " + (r.Index + 1).ToString() + ", cena i ilość nie może być zero" + "\r\n" + posnetTh.bladRozkazu + "\r\n Pozycja: " + zuszko + " cena: " + u + " ilość: " + k + "\r\n";
                                         this.WindowState = FormWindowState.Normal;
+                                            posnetTh.anulujParagon();
                                             posnetTh.zamknijPort();
                                             return;
                                         }
@@ -526,11 +531,11 @@ namespace elzab
                                 // cash.
                                 if(cbZapisParagonu.Text == "Bez form płatności (zawsze gotówka)")
                                 {
-                                    posnetTh.zakonczParagon(" " + inicjaly, zuszko2 + inicjaly);
+                                    posnetTh.zakonczParagon(" " + inicjalyParagonu, zuszko2 + inicjalyParagonu);
                                 }
                                 else
                                 {
-                                    posnetTh.zakonczParagon(0, 0, inicjaly, k1, k2, k3, k4, zuszko2 + inicjaly, "");
+                                    posnetTh.zakonczParagon(0, 0, inicjalyParagonu, k1, k2, k3, k4, zuszko2 + inicjalyParagonu, "");
                                 }
 
                                 // Only a confirmed transaction clears the error counter. A failed
@@ -562,6 +567,15 @@ namespace elzab
 
                                 }
                             }
+                          }
+                          catch
+                          {
+                            // An error while printing cancels the started receipt and frees the
+                            // port; the caller reports it.
+                            try { posnetTh.anulujParagon(); } catch { }
+                            posnetTh.zamknijPort();
+                            throw;
+                          }
 
 
 
@@ -590,7 +604,8 @@ namespace elzab
                     {
                         try
                         {
-                            SqlConnection MyConnection = new SqlConnection(connectstring);
+                            using (SqlConnection MyConnection = new SqlConnection(connectstring))
+                            {
                             String sql1 = " update nex_wyp_dokumenty set dok_DF = 1 where dok_id= @id";
 
                             SqlCommand MyCommand2 = new SqlCommand(sql1, MyConnection);
@@ -598,6 +613,7 @@ namespace elzab
                             MyConnection.Open();
                             MyCommand2.ExecuteNonQuery();
                             MyConnection.Close();
+                            }
                             this.Close();
                         }
                         catch
