@@ -39,10 +39,10 @@ namespace Tests
             return new Device(Path.Combine("posnet-printer", "posnet_printer.py"), (mazovia ? "--mazovia " : "") + (switchedOff ? "--wylaczona " : "") + "--link \"" + Com(number) + "\" --log \"{log}\"", Com(number));
         }
 
-        /// <summary>A Novitus printer on TCP 127.0.0.1:{port} and on a pty linked as COM{number} in the working folder.</summary>
-        public static Device Novitus(int port, int number)
+        /// <summary>A Novitus printer on TCP 127.0.0.1:{port} and on a pty linked as COM{number} in the working folder, answering the error query after delay seconds.</summary>
+        public static Device Novitus(int port, int number, double delay = 0)
         {
-            return new Device(Path.Combine("novitus-printer", "novitus_printer.py"), "--port " + port + " --link \"" + Com(number) + "\" --log \"{log}\"", Com(number));
+            return new Device(Path.Combine("novitus-printer", "novitus_printer.py"), "--zwloka " + delay.ToString(System.Globalization.CultureInfo.InvariantCulture) + " --port " + port + " --link \"" + Com(number) + "\" --log \"{log}\"", Com(number));
         }
 
         /// <summary>The card scanner on a pty linked as /dev/ttyUSB9.</summary>

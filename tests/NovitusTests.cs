@@ -74,6 +74,7 @@ namespace Tests
                 lines.Rows.Add(new string('x', 41), "8%", 0, 2m, 3, "kg", 0.5m);
                 lines.Rows.Add(new string('y', 40), "ue", 0, 1m, 3, "szt.", 1m);
                 lines.Rows.Add("Bez \"stawki\"", "7%", 0, 1m, 3, "szt.", 1m);
+                lines.Rows.Add("Olej & płyn <5W>", "23%", 0, 1m, 3, "szt.", 1m);
                 var grid = Gui.Field<DataGridView>(form, "dgvPozycje");
                 Gui.Field<CheckBox>(form, "chBezPolskichZnakow").Checked = true;
                 string packet = (string)Gui.Call(form, "wygeneruj_paragon", "PA 1", "XY", "1234567890", true, grid, 0.0, 2.5, 0.0);
@@ -83,6 +84,7 @@ namespace Tests
                 Assert.Contains("nazwa=\"" + new string('y', 40) + "\"", packet);
                 Assert.Contains("stawka=\"G\"", packet);
                 Assert.Contains("nazwa=\"Bez ''stawki''\" ilosc=\"1\" jednostka=\"szt.\" stawka=\"\"", packet);
+                Assert.Contains("nazwa=\"Olej &amp; plyn &lt;5W&gt;\"", packet);
                 Assert.Contains("<platnosc typ=\"karta\" akcja=\"dodaj\" wartosc=\"2.5\"></platnosc>", packet);
                 Assert.DoesNotContain("typ=\"gotowka\"", packet);
                 Assert.EndsWith("<paragon akcja=\"zamknij\" numer_systemowy=\"PA 1\" kasjer=\"XY\" kwota=\"2.5\" nip=\"1234567890\" ></paragon><sterowanie akcja=\"szuflada\"></sterowanie></pakiet>", packet);
@@ -105,7 +107,13 @@ namespace Tests
             {
                 var form = TestDocument(true);
                 Assert.False((bool)Gui.Call(form, "blad_novitus", "<pakiet><blad wartosc=\"0\"/></pakiet>"));
-                Assert.False((bool)Gui.Call(form, "blad_novitus", ""));
+                // an empty or cut reply confirms nothing
+                foreach (string reply in new[] { "", "<pakiet><blad wart" })
+                {
+                    Gui.DialogSeen unread = Gui.OnNextMessageBox("OK");
+                    Assert.True((bool)Gui.Call(form, "blad_novitus", reply));
+                    Assert.StartsWith("Błąd odpowiedzi drukarki: ", unread.Message);
+                }
                 Gui.DialogSeen shown = Gui.OnNextMessageBox("OK");
                 Assert.True((bool)Gui.Call(form, "blad_novitus", "<pakiet><blad wartosc=\"18\"/></pakiet>"));
                 Assert.Equal("Nieprawidłowa stawka PTU towaru", shown.Message);
@@ -137,7 +145,8 @@ namespace Tests
         [Fact]
         public void Receipt_RefusedByThePrinterIsCancelled()
         {
-            using (Device printer = Device.Novitus(Port, Com))
+            // a busy printer: its error reply comes after the program's pauses
+            using (Device printer = Device.Novitus(Port, Com, 1.5))
                 Gui.Run(() =>
                 {
                     var form = TestDocument(true);

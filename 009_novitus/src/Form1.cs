@@ -156,9 +156,8 @@ namespace novitus
         private DataTable tabelaPozycje;
         private DataTable tabelaNaglowek;
         /// <summary>
-        /// Parses the printer's error reply and returns true only when the error value is nonzero;
-        /// an unparsable reply, a missing node or an empty string all return false through the
-        /// empty catch, so they count as success.
+        /// Parses the printer's error reply and returns true when the error value is nonzero, and
+        /// also for an unparsable reply, a missing node or an empty string, which confirm nothing.
         /// </summary>
         private bool blad_novitus(string numer_bledu)
         {
@@ -182,8 +181,13 @@ namespace novitus
                     wynik = true;
                 }
             }
-            catch
+            catch (Exception x)
             {
+                laWynik.Text += "Błąd odpowiedzi drukarki: " + x.Message + "\r\n";
+                this.WindowState = FormWindowState.Normal;
+                tabControl1.SelectedIndex = 0;
+                MessageBox.Show("Błąd odpowiedzi drukarki: " + x.Message);
+                wynik = true;
             }
             return wynik;
         }
@@ -410,6 +414,7 @@ namespace novitus
                 // because every replacement is one character for one.
                 if (chBezPolskichZnakow.Checked)
                     nazwa = bezPolskich(nazwa);
+                nazwa = nazwa.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
                 string stawka = "";
                 // The rate text is matched against the saved letter mappings in order A to G and
                 // the first match wins; when two letters share a rate the earlier letter is used,
@@ -435,10 +440,9 @@ namespace novitus
                 double ilosc = Convert.ToDouble(r.Cells["ilosc"].Value.ToString().Replace(".", ","));
                 string jm = r.Cells["JM"].Value.ToString();
                 double cena = Convert.ToDouble(r.Cells["cena"].Value.ToString().Replace(".", ","));
-                // Each template token is replaced by plain string substitution with no XML
-                // escaping; only double quotes in the name are turned into two single quotes
-                // beforehand, so any other markup character in a name, unit or number lands in the
-                // command as is.
+                // Each template token is replaced by plain string substitution; in the name double
+                // quotes are turned into two single quotes and &, < and > into their entities
+                // beforehand, while a unit or number lands in the command as is.
                 komenda = komenda + "<pozycja nazwa=\"wartosc_nazwa\" ilosc=\"wartosc_ilosc\" jednostka=\"wartosc_jednostka\" stawka=\"wartosc_stawka\" cena=\"wartosc_cena\" akcja=\"sprzedaz\" />"
                     .Replace("wartosc_nazwa", nazwa)
                     .Replace("wartosc_ilosc", ilosc.ToString().Replace(",", "."))
@@ -655,13 +659,13 @@ namespace novitus
                     try
                     {
                         received = "";
-                        // Reading stops as soon as no bytes are waiting, so a reply slower than
-                        // the pauses is cut short or read as empty, which blad_novitus treats as
-                        // no error.
-                        while (Stream_Novitus.DataAvailable)
+                        // Reads up to the closing packet tag, as the serial version does; Read
+                        // waits for the reply up to the stream's read timeout.
+                        int bytesRead = 1;
+                        while (bytesRead > 0 && !received.Contains("</pakiet>"))
                         {
                             byte[] bytes2 = new byte[72000];
-                            int bytesRead = Stream_Novitus.Read(bytes2, 0, bytes2.Length);
+                            bytesRead = Stream_Novitus.Read(bytes2, 0, bytes2.Length);
                             Thread.Sleep(500);
                             // Null bytes are removed so the XML parser accepts the reply.
                             received += Encoding.GetEncoding(1250).GetString(bytes2, 0, bytesRead).Replace("\0", "");
@@ -794,13 +798,15 @@ namespace novitus
                         {
                             try
                             {
-                                SqlConnection connection = new SqlConnection(connectstring);
+                                using (SqlConnection connection = new SqlConnection(connectstring))
+                                {
                                 string sqlbub = " update nex_wyp_dokumenty set dok_DF = 1 where dok_id= @id";
                                 SqlCommand insertbub = new SqlCommand(sqlbub, connection);
                                 insertbub.Parameters.AddWithValue("@id", id);
                                 connection.Open();
                                 insertbub.ExecuteNonQuery();
                                 connection.Close();
+                                }
                                 this.Close();
                             }
                             catch
@@ -826,13 +832,15 @@ namespace novitus
                         {
                             try
                             {
-                                SqlConnection connection = new SqlConnection(connectstring);
+                                using (SqlConnection connection = new SqlConnection(connectstring))
+                                {
                                 string sqlbub = " update nex_wyp_dokumenty set dok_DF = 1 where dok_id= @id";
                                 SqlCommand insertbub = new SqlCommand(sqlbub, connection);
                                 insertbub.Parameters.AddWithValue("@id", id);
                                 connection.Open();
                                 insertbub.ExecuteNonQuery();
                                 connection.Close();
+                                }
                                 this.Close();
                             }
                             catch

@@ -6,9 +6,10 @@ program with the ioctl shim of stubs/serial-shim). It reads <pakiet>...</pakiet>
 keeps the receipt it was sent and checks it (names, rates, quantities, prices, the total against the
 lines and the payments), and answers the error query <pakiet><blad akcja="odczytaj" .../></pakiet>
 with <pakiet><blad wartosc="N"/></pakiet>: 0 when the last packet was well formed, otherwise a
-number from the printer's error list. It logs what it received.
+number from the printer's error list (after --zwloka seconds, as a busy printer does). It logs what it
+received.
 
-    python3 novitus_printer.py --port 6001 --link ./COM6 [--log novitus.log]
+    python3 novitus_printer.py --port 6001 --link ./COM6 [--log novitus.log] [--zwloka 1.5]
 """
 import argparse
 import datetime
@@ -17,6 +18,7 @@ import pty
 import socket
 import sys
 import threading
+import time
 import tty
 import xml.etree.ElementTree as ET
 
@@ -24,8 +26,9 @@ END = b'</pakiet>'
 
 
 class Printer:
-    def __init__(self, log):
+    def __init__(self, log, delay=0.0):
         self.log = log
+        self.delay = delay
         self.lock = threading.Lock()
         self.error = 0
 
@@ -44,6 +47,7 @@ class Printer:
             return self.fail(1005, 'niepoprawny pakiet')
         query = root.find('blad')
         if query is not None and query.get('akcja') == 'odczytaj':
+            time.sleep(self.delay)
             self.note('<- błąd %d' % self.error)
             return b'<pakiet><blad wartosc="%d"/></pakiet>' % self.error
         self.error = 0
@@ -124,9 +128,10 @@ def main():
     parser.add_argument('--port', type=int, required=True, help='TCP port on 127.0.0.1')
     parser.add_argument('--link', required=True, help='path of the serial port name, e.g. ./COM6')
     parser.add_argument('--log', help='log file (default: standard output)')
+    parser.add_argument('--zwloka', type=float, default=0.0, help='seconds before the error reply')
     args = parser.parse_args()
     log = open(args.log, 'a', encoding='utf-8') if args.log else sys.stdout
-    printer = Printer(log)
+    printer = Printer(log, args.zwloka)
 
     master, slave = pty.openpty()
     tty.setraw(slave)
