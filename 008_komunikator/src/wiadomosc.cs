@@ -286,11 +286,11 @@ namespace komunikator
                 // This becomes wia_zbiorcza, and it is "1" only for a broadcast with at least one
                 // hour.
                 string str = "0";
+                string temat = this.textTemat.Text;
                 if ((this.nrWaznosc.Value > 0M) && !this.textDo.Enabled)
                 {
                     str = "1";
-                    TextBox box = this.textTemat;
-                    box.Text = box.Text + "\r\n- Ważność " + this.nrWaznosc.Value.ToString("n0") + " godz.";
+                    temat = temat + "\r\n- Ważność " + this.nrWaznosc.Value.ToString("n0") + " godz.";
                 }
                 MySqlCommand command = new MySqlCommand("", this.connwww);
                 try
@@ -310,7 +310,7 @@ namespace komunikator
                     command.Parameters.AddWithValue("@do", this.textDo.Text.ToString());
                     command.Parameters.AddWithValue("@tresc", this.textWiadomosc.Text.ToString());
                     command.Parameters.AddWithValue("@klient", this.podmiot.ToString());
-                    command.Parameters.AddWithValue("@temat", this.textTemat.Text.ToString());
+                    command.Parameters.AddWithValue("@temat", temat);
                     command.ExecuteNonQuery();
                     this.connwww.Close();
                     // The form closes only after a successful insert. On an error it stays open
