@@ -207,7 +207,10 @@ namespace Studio.Projects.ALBEVO.Cacadu.GUI {
             Graphics myGraphics = this.CreateGraphics ();
             Size s = this.Size;
             // The bitmap is as big as the whole window, but BitBlt copies only the client
-            // rectangle, so the right and bottom margins stay blank.
+            // rectangle, so the right and bottom margins stay blank. The previous capture goes.
+            if ( this.__memoryImage != null ) {
+                this.__memoryImage.Dispose ();
+            }
             this.__memoryImage = new Bitmap ( s.Width, s.Height, myGraphics );
             Graphics memoryGraphics = Graphics.FromImage ( this.__memoryImage );
 
@@ -225,6 +228,8 @@ namespace Studio.Projects.ALBEVO.Cacadu.GUI {
             // Graphics whose HDC is still held fail.
             myGraphics.ReleaseHdc ( dc1 );
             memoryGraphics.ReleaseHdc ( dc2 );
+            memoryGraphics.Dispose ();
+            myGraphics.Dispose ();
         }
 
         #endregion
