@@ -151,6 +151,7 @@ namespace Tests
                 frmAbout about = Application.OpenForms.OfType<frmAbout>().Single();
                 string version = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(System.Reflection.AssemblyFileVersionAttribute), false).Cast<System.Reflection.AssemblyFileVersionAttribute>().Single().Version;
                 Assert.Contains(EntryProduct + "\nWersja: " + version + "\n", string.Join("\n", about.Controls[0].Controls.Cast<Control>().Select(c => c.Text)));
+                Assert.Equal(System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString(), Studio.Projects.ALBEVO.Cacadu.Common.Environment.GetAssemblyInfo().Version);
                 Button zamknij = about.Controls[0].Controls.OfType<Button>().Single();
                 Assert.True(zamknij.Visible && about.ClientRectangle.Contains(about.RectangleToClient(zamknij.RectangleToScreen(zamknij.ClientRectangle))));
                 zamknij.PerformClick();

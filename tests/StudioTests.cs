@@ -69,13 +69,14 @@ namespace Tests
             Assert.Equal("Ala", ASCII.DecodeASCIIString("65-108-97"));
             Assert.Equal("Aa", ASCII.DecodeASCIIString("65-x-97"));
             Assert.Equal(string.Empty, ASCII.DecodeASCIIString(null));
+            Assert.Equal("가나", ASCII.DecodeASCIIString(ASCII.EncodeASCIIString("가나")));
         }
 
         [Fact]
         public void DataManager_BuildsQueriesWithItsLimitRules()
         {
             Assert.Equal("SELECT a FROM t WHERE x=1 GROUP BY a ORDER BY a LIMIT 2,5", DataManager.Select("t", "a", "x=1", "a", 5, 2, "a"));
-            Assert.Equal("SELECT * FROM t LIMIT 5", DataManager.Query("t", "", "", 5, 6));
+            Assert.Equal("SELECT * FROM t LIMIT 6,5", DataManager.Query("t", "", "", 5, 6));
             Assert.Equal("SELECT * FROM t", DataManager.Query("t"));
             Assert.Equal("INSERT INTO t (a) VALUES (1)", DataManager.Insert("t", "a", "1"));
             Assert.Equal("INSERT INTO t", DataManager.Insert("t", "a", ""));
@@ -104,6 +105,10 @@ namespace Tests
                 Assert.Equal(1, filled);
                 Assert.Equal("Łódź", table.Rows[0]["nazwa"]);
                 Assert.Equal(2, DataManager.Fill(DataManager.GetAdapter(DataManager.GetCommand(DataManager.Select("studio_test", "nazwa, count(*)", "", "nazwa", 0, 0, "nazwa"))), new System.Data.DataTable()));
+                // a command that fails still closes the connection it opened
+                var failing = DataManager.GetCommand("insert into studio_brak values (1)");
+                Assert.ThrowsAny<Exception>(() => DataManager.ExecuteNonQuery(failing, false));
+                Assert.Equal(System.Data.ConnectionState.Closed, failing.Connection.State);
             }
             finally
             {
@@ -145,6 +150,15 @@ namespace Tests
                     var read = reader.GetPropertyValues(context, properties());
                     Assert.Equal("ciemny " + mode, read["Theme"].PropertyValue);
                     Assert.Equal("Łódź", read["Address.City"].PropertyValue);
+
+                    // a profile saved with its theme only reads the city as its default
+                    var partial = new System.Configuration.SettingsContext { { "UserName", "anna-" + Guid.NewGuid() }, { "IsAuthenticated", true } };
+                    var themeOnly = new System.Configuration.SettingsPropertyValueCollection();
+                    foreach (System.Configuration.SettingsProperty property in properties())
+                        themeOnly.Add(new System.Configuration.SettingsPropertyValue(property));
+                    themeOnly["Theme"].PropertyValue = "jasny";
+                    provider.SetPropertyValues(partial, themeOnly);
+                    Assert.Equal("", reader.GetPropertyValues(partial, properties())["Address.City"].PropertyValue);
                 }
         }
 
@@ -170,6 +184,12 @@ namespace Tests
             Assert.Equal(2, text.Split(new[] { "aplikacja: apka" }, StringSplitOptions.None).Length - 1);
             ErrorLog.WriteFileLog("/nonexistent/dir/log.txt", thrown, "apka", "http://x");
             Assert.False(File.Exists("/nonexistent/dir/log.txt"));
+            // an entry that fails half way (an exception never thrown has no target site) leaves the file free
+            ErrorLog.WriteFileLog(path, new Exception("nie rzucony"), "apka", "http://x");
+            ErrorLog.WriteFileLog(path, thrown, "apka", "http://x");
+            text = File.ReadAllText(path);
+            Assert.Contains("Treść błędu: nie rzucony", text);
+            Assert.Equal(4, text.Split(new[] { "aplikacja: apka" }, StringSplitOptions.None).Length - 1);
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace Studio.Converter
 
             for (int i = 0; i < textLength; i++)
             {
-                returned += ((short)plainText[i]).ToString();
+                returned += ((int)plainText[i]).ToString();
                 if (i < (textLength - 1))
                     returned += charSeparator;
             }
@@ -45,9 +45,9 @@ namespace Studio.Converter
 
             for (int i = 0; i < charactersASCII.Length; i++)
             {
-                short? asciiCode = null;
+                ushort? asciiCode = null;
                 try {
-                    asciiCode = short.Parse(charactersASCII[i]);
+                    asciiCode = ushort.Parse(charactersASCII[i]);
                 }
                 catch (Exception) { continue; }
 

@@ -137,7 +137,7 @@ namespace Studio.DateTimeManipulation
             else if (days > 1 && days <= 2 && setting.UseYesterdayText)
                 returned = setting.YesterdayText + (setting.UseDateTime ? fieldDateTime.ToShortTimeString() : string.Empty);
             else if (days > 2 && days <= 3 && setting.UseDayBeforeYesterdayText)
-                returned = setting.DayBeforeYesterdayText + fieldDateTime.ToShortTimeString();
+                returned = setting.DayBeforeYesterdayText + (setting.UseDateTime ? fieldDateTime.ToShortTimeString() : string.Empty);
             else
                 returned = text;
 

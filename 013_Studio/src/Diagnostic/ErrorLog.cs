@@ -29,11 +29,12 @@ namespace Studio.Diagnostic
         /// </summary>
         public static void WriteFileLog(string logPath, Exception exception, string applicationName, string Url)
         {
+            TextWriter errorLog = null;
             try
             {
                 Exception x = exception;
                 // The true argument opens the file in append mode, so earlier entries are kept.
-                TextWriter errorLog = new StreamWriter(logPath, true);
+                errorLog = new StreamWriter(logPath, true);
                 errorLog.WriteLine();
                 errorLog.WriteLine("-- data: " + DateTime.Now.ToString() + " -- aplikacja: " + applicationName + " -- typ: " + x.GetType().ToString() + " -- url: " + Url + " --");
                 errorLog.WriteLine();
@@ -64,6 +65,12 @@ namespace Studio.Diagnostic
             }
             catch
             {
+            }
+            finally
+            {
+                // Also after a failure inside, so the file is not left open and locked.
+                try { if (errorLog != null) errorLog.Close(); }
+                catch { }
             }
         }
 

@@ -56,10 +56,10 @@ namespace Studio.Drawing
             }
             finally
             {
-                if (bmpDest != null)
+                if (bmpDest != null && bmpDataDest != null)
                     bmpDest.UnlockBits(bmpDataDest);
 
-                if (bmpSource != null)
+                if (bmpSource != null && bmpDataSource != null)
                     bmpSource.UnlockBits(bmpDataSource);
             }
         }

@@ -46,6 +46,7 @@ namespace Studio.Drawing
                 throw new System.Exception("Nie odnaleziono kodeka JPEG");
 
             imgThumbnail.Save(newFile, imgCodecInfo, encoderParam);
+            imgThumbnail.Dispose();
         }
 
         private static ImageCodecInfo GetEncoderInfo(string mimeType)

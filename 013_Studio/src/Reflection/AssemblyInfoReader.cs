@@ -44,6 +44,8 @@ namespace Studio.Reflection
                     result.Culture = (attr as AssemblyCultureAttribute).Culture;
                 }
             }
+            // The compiler keeps the assembly version in the assembly's name, not as an attribute.
+            result.Version = thisExe.GetName().Version.ToString();
             return result;
         }
 

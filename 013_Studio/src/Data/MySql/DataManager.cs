@@ -69,7 +69,7 @@ namespace Studio.Data.MySql
                 returned += " ORDER BY " + order;
 
             string limit = string.Empty;
-            if (count > 0 && offset > 0 && offset <= count )
+            if (count > 0 && offset > 0)
                 limit = offset.ToString() + "," + count.ToString();
             else if (count > 0)
                 limit = count.ToString();
@@ -174,18 +174,21 @@ namespace Studio.Data.MySql
             if (openConnection == true)
                 command.Connection.Open();
 
-            returned = command.ExecuteNonQuery();
+            try {
+                returned = command.ExecuteNonQuery();
 
-            // Wywołanie eventu
-            if (StringManipulation.IsSet(__OnQueryEnd))
-                __OnQueryEnd(command, returned);
+                // Wywołanie eventu
+                if (StringManipulation.IsSet(__OnQueryEnd))
+                    __OnQueryEnd(command, returned);
+            }
+            finally {
+                if (openConnection == true)
+                    command.Connection.Close();
 
-            if (openConnection == true)
-                command.Connection.Close();
-
-            if (disposeComand == true){
-                  command.Dispose();
-                  command = null;
+                if (disposeComand == true){
+                      command.Dispose();
+                      command = null;
+                }
             }
 
             return returned;
@@ -204,17 +207,20 @@ namespace Studio.Data.MySql
         {
             int returned = -1;
 
-            returned = adapter.Fill(datatable);
+            try {
+                returned = adapter.Fill(datatable);
 
-            // Wywołanie eventu
-            if (StringManipulation.IsSet(__OnFillEnd))
-                __OnFillEnd(adapter, returned);
-
-            // destroy adapter
-            if (disposeAdapter == true)
-            {
-                adapter.Dispose();
-                adapter = null;
+                // Wywołanie eventu
+                if (StringManipulation.IsSet(__OnFillEnd))
+                    __OnFillEnd(adapter, returned);
+            }
+            finally {
+                // destroy adapter
+                if (disposeAdapter == true)
+                {
+                    adapter.Dispose();
+                    adapter = null;
+                }
             }
 
             return returned;
@@ -223,16 +229,19 @@ namespace Studio.Data.MySql
         public static int Fill(MySqlDataAdapter adapter, DataSet dataset, bool disposeAdapter) {
             int returned = -1;
 
-            returned = adapter.Fill(dataset);
+            try {
+                returned = adapter.Fill(dataset);
 
-            // Wywołanie eventu
-            if (StringManipulation.IsSet(__OnFillEnd))
-                __OnFillEnd(adapter, returned);
-
-            // destroy adapter
-            if (disposeAdapter == true){
-                adapter.Dispose();
-                adapter = null;
+                // Wywołanie eventu
+                if (StringManipulation.IsSet(__OnFillEnd))
+                    __OnFillEnd(adapter, returned);
+            }
+            finally {
+                // destroy adapter
+                if (disposeAdapter == true){
+                    adapter.Dispose();
+                    adapter = null;
+                }
             }
 
             return returned;

@@ -11,6 +11,7 @@ namespace Studio.Security.Cryptography
                 MD5CryptoServiceProvider x = new MD5CryptoServiceProvider();
                 byte[] bs = System.Text.Encoding.UTF8.GetBytes(text);
                 bs = x.ComputeHash(bs);
+                x.Dispose();
                 System.Text.StringBuilder s = new System.Text.StringBuilder();
                 foreach (byte b in bs)
                     s.Append(b.ToString("x2").ToLower());
@@ -29,6 +30,7 @@ namespace Studio.Security.Cryptography
                 SHA1CryptoServiceProvider x = new SHA1CryptoServiceProvider();
                 byte[] bs = System.Text.Encoding.UTF8.GetBytes(text);
                 bs = x.ComputeHash(bs);
+                x.Dispose();
                 StringBuilder s = new StringBuilder();
                 foreach (byte b in bs)
                 {

@@ -96,14 +96,13 @@ namespace Studio.Text.Html
                 );
 
             }
-            else {
-                value = Regex.Replace(
-                    value,
-                    @"(www\.([\w.]+\/?)\S*)",
-                    "<a href=\"http://$1\">$1</a>",
-                    options
-                );
-            }
+            // www addresses that do not stand in an http(s) address linked above
+            value = Regex.Replace(
+                value,
+                @"(?<![/\w.])(www\.([\w.]+\/?)\S*)",
+                "<a href=\"http://$1\">$1</a>",
+                options
+            );
 
             return value;
         }

@@ -149,6 +149,8 @@ namespace Studio.Web.Profile
               // SELECT * also returns the user table's columns. Any column without a matching
               // property is ignored.
               if (svp == null) continue;
+              // A column that was never saved keeps the property's default.
+              if (row[key] == DBNull.Value) continue;
               svp.PropertyValue = row[key];
               svp.SerializedValue = row[key];
             }

@@ -119,7 +119,8 @@ namespace Studio.Web.Profile
                                 continue;
                             string propName = name.Replace("_", ".");
                             SettingsPropertyValue val = svc[propName];
-                            if (val != null) {
+                            // A column that was never saved keeps the property's default.
+                            if (val != null && row[name] != DBNull.Value) {
                                 val.PropertyValue = row[name];
                                 val.SerializedValue = row[name];
                             }

@@ -24,8 +24,8 @@ namespace Studio.Text.Encoding.ASCII
         {
             if (!File.Exists(fileImagePath))
                 throw new FileNotFoundException();
-            Bitmap img = new Bitmap(fileImagePath);
-            return Decode(img);
+            using (Bitmap img = new Bitmap(fileImagePath))
+                return Decode(img);
         }
         /// <summary>
         /// Accepts only 8-bit indexed or 24-bit RGB bitmaps. A 24-bit image is first turned into an
@@ -64,6 +64,9 @@ namespace Studio.Text.Encoding.ASCII
             SwiftDecoder.Set(won, 1073811969u, 1);
             // wykonanie dekodowania
             SwiftDecoder.Decode(won);
+            // The engine holds only the delegate's function pointer, so the delegate is kept alive
+            // until decoding is over.
+            GC.KeepAlive(cbpFunc);
             // For that reason Destroy and UnlockBits come only after Decode. The library's last
             // error is read afterwards.
             SwiftDecoder.Destroy(won);

@@ -9,7 +9,7 @@ namespace Studio.Text.Encoding.ASCII
     /// </summary>
     public class SwiftDecoder
     {
-        public const string LIBRARY_NAME = "SD.dll";
+        public const string LIBRARY_NAME = "SD2.dll";
 
         //Symbology constants
         public const uint CONST_CORE = 0x00000001;
@@ -207,7 +207,7 @@ namespace Studio.Text.Encoding.ASCII
         public const uint PROP_RESULT_MODIFIER_EX = 1073770521u;
         public const uint PROP_RESULT_2D_MODULESX = 1073770528u;
         public const uint PROP_RESULT_2D_MODULESY = 1073770529u;
-        public const uint PROP_RESULT_FRAME_ID = 1073770529u;
+        public const uint PROP_RESULT_FRAME_ID = 1073770530u;
         public const uint PROP_AZ_ENABLED = 1073811969u;
         public const uint PROP_CB_ENABLED = 1073807617u;
         public const uint PROP_CB_CHECKSUM = 1073807618u;
@@ -437,10 +437,10 @@ namespace Studio.Text.Encoding.ASCII
         public static extern int Set(int Handle, uint Property, byte[] Data);
 
         /// <summary>
-        /// Passed by value, so the engine receives a copy of the caller's struct.
+        /// Passed by reference: the engine reads the state through a pointer to the caller's struct.
         /// </summary>
         [DllImport("SD2.dll", EntryPoint = "SD_Set")]
-        public static extern int Set(int Handle, uint Property, STRUCT_CIRC_BUFFER_STATE Data);
+        public static extern int Set(int Handle, uint Property, ref STRUCT_CIRC_BUFFER_STATE Data);
 
         /// <summary>
         /// Signatures must match the native callbacks that are registered through the
