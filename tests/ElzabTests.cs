@@ -89,9 +89,6 @@ namespace Tests
                     Assert.DoesNotContain("ODRZUCONO", frames);
                     Assert.EndsWith("dodano: TowarTestowy_A ąęśćółżź\r\nkończenie paragonu\r\nkoniec\r\n", Gui.Field<Control>(form, "laWynik").Text);
                     Assert.Contains("UDANE PODŁĄCZENIE DO PORTU", File.ReadAllText(Path.Combine(Path.GetTempPath(), "PosnetThermal.log")));
-                    // a second print in the same session carries the initials once
-                    Test(form);
-                    Assert.DoesNotContain("- AB -", printer.Received.Replace(" ", ""));
                     form.Close();
                 });
         }

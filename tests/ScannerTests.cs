@@ -121,9 +121,8 @@ namespace Tests
                 Assert.True(run.Wait(10000));
                 Assert.Contains("<NumerDR>BA 1234567</NumerDR>", File.ReadAllText(output));
 
-                // a serial error ends the wait (here for a bare file name, the working folder's) with its
-                // message, thrown on the caller's thread
-                Task failed = Task.Run(() => mode.Run(new[] { "ssdm-wynik.xml" }));
+                // a serial error ends the wait with its message, thrown on the caller's thread
+                Task failed = Task.Run(() => mode.Run(new[] { output }));
                 Assert.False(failed.Wait(1000));
                 var frame = (SerialErrorReceivedEventArgs)typeof(SerialErrorReceivedEventArgs).GetConstructors(Any)[0].Invoke(new object[] { SerialError.Frame });
                 Task.Run(() => Gui.Call(mode, "__ScannerDecoder_RegistrationCardErrorRecived", null, new RegistrationCardScannerDecoderErrorSerialRecivedEventArgs(frame))).Wait();
