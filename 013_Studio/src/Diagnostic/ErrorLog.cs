@@ -61,14 +61,14 @@ namespace Studio.Diagnostic
                 errorLog.WriteLine();
                 errorLog.WriteLine("---------------------------------------------------------------------------------------------------------------------------------------");
                 errorLog.WriteLine();
-                errorLog.Close();
             }
             catch
             {
             }
             finally
             {
-                // Also after a failure inside, so the file is not left open and locked.
+                // Closed here whether the entry was written whole or failed part way, so the file is
+                // not left open and locked.
                 try { if (errorLog != null) errorLog.Close(); }
                 catch { }
             }
