@@ -14,7 +14,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.GUI
             UserControl.conAbout about = new UserControl.conAbout();
             about.Dock = DockStyle.Fill;
             about.BackgroundImage = Properties.Resources.application;
-            about.SowCloseButton = true;
+            about.ShowCloseButton = true;
             this.Controls.Add(about);
             this.ClientSize = new Size(435, 325);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;

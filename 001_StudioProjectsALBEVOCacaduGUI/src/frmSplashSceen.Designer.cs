@@ -48,8 +48,8 @@ namespace Studio.Projects.ALBEVO.Cacadu.GUI
             this.conAbout1.Location = new System.Drawing.Point(0, 0);
             this.conAbout1.Name = "conAbout1";
             this.conAbout1.Size = new System.Drawing.Size(435, 325);
-            this.conAbout1.SowchangeRegistrationButton = false;
-            this.conAbout1.SowCloseButton = false;
+            this.conAbout1.ShowChangeRegistrationButton = false;
+            this.conAbout1.ShowCloseButton = false;
             this.conAbout1.TabIndex = 20;
             // 
             // lblEnvLoadProgress

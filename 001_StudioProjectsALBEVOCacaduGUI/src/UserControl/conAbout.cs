@@ -34,7 +34,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.GUI.UserControl
         /// <summary>
         /// Czy pokazać przycisk zamykający okno, w którym leży kontrolka.
         /// </summary>
-        public bool SowCloseButton
+        public bool ShowCloseButton
         {
             get { return this.btnZamknij.Visible; }
             set { this.btnZamknij.Visible = value; }
@@ -43,7 +43,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.GUI.UserControl
         /// <summary>
         /// Czy pokazać przycisk zmiany rejestracji; program nie ma okna rejestracji, więc pozostaje ukryty.
         /// </summary>
-        public bool SowchangeRegistrationButton { get; set; }
+        public bool ShowChangeRegistrationButton { get; set; }
 
         private void conAbout_Load(object sender, EventArgs e)
         {
