@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The database jobs of elzab and novitus, run as their users run them (the exe with its
+    /// The database work of elzab and novitus, run as their users run them (the exe with its
     /// arguments), against the SQL Server stand-in and the printer stand-ins.
     /// </summary>
     public class DatabaseTests

@@ -57,7 +57,7 @@ namespace Tests
                 Gui.Field<TextBox>(form, "textComIP").Text = "7";
                 Gui.Field<ComboBox>(form, "cbKodowanie").Text = "Kodowanie - CP1250";
                 Gui.Field<ComboBox>(form, "vatG").Text = "N/U";
-                Gui.Field<Button>(form, "button1").PerformClick();
+                Gui.Field<Button>(form, "btZapiszIZamknij").PerformClick();
                 Assert.True(form.IsDisposed);
 
                 Settings.Reload();

@@ -60,7 +60,7 @@ namespace elzab
             this.textComIP = new System.Windows.Forms.TextBox();
             this.btZapisz = new System.Windows.Forms.Button();
             this.btTest = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
+            this.btZapiszIZamknij = new System.Windows.Forms.Button();
             this.tabControl1.SuspendLayout();
             this.tabPage1.SuspendLayout();
             this.tabPage3.SuspendLayout();
@@ -660,22 +660,22 @@ namespace elzab
             this.btTest.UseVisualStyleBackColor = true;
             this.btTest.Click += new System.EventHandler(this.btTest_Click);
             // 
-            // button1
+            // btZapiszIZamknij
             // 
-            this.button1.Location = new System.Drawing.Point(323, 373);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(95, 23);
-            this.button1.TabIndex = 8;
-            this.button1.Text = "Zapisz i zamknij";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.btZapiszIZamknij.Location = new System.Drawing.Point(323, 373);
+            this.btZapiszIZamknij.Name = "btZapiszIZamknij";
+            this.btZapiszIZamknij.Size = new System.Drawing.Size(95, 23);
+            this.btZapiszIZamknij.TabIndex = 8;
+            this.btZapiszIZamknij.Text = "Zapisz i zamknij";
+            this.btZapiszIZamknij.UseVisualStyleBackColor = true;
+            this.btZapiszIZamknij.Click += new System.EventHandler(this.btZapiszIZamknij_Click);
             // 
             // Form1
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(440, 400);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.btZapiszIZamknij);
             this.Controls.Add(this.btTest);
             this.Controls.Add(this.tabControl1);
             this.Controls.Add(this.btZapisz);
@@ -741,6 +741,6 @@ namespace elzab
         private System.Windows.Forms.ComboBox cbZapisParagonu;
         private System.Windows.Forms.Label label13;
         private System.Windows.Forms.ComboBox cbDodawaniePozycji;
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button btZapiszIZamknij;
     }
 }

@@ -280,7 +280,7 @@ namespace elzab
         {
             int licznikBledow = 1;
 
-            if (Convert.ToString(port) == Convert.ToString(""))
+            if (Convert.ToString(port) == "")
             {
                 MessageBox.Show("Wypełnij nr portu");
             }
@@ -372,10 +372,10 @@ namespace elzab
 
                             // Receipt header text is the document mnemonic and full number, e.g.
                             // "PA 123456/MAGaa/13/1900".
-                            string zuszko2 = dgvNaglowek.Rows[0].Cells["dok_mnem"].Value.ToString() + " " + dgvNaglowek.Rows[0].Cells["dok_nrpelny"].Value.ToString();
+                            string naglowekParagonu = dgvNaglowek.Rows[0].Cells["dok_mnem"].Value.ToString() + " " + dgvNaglowek.Rows[0].Cells["dok_nrpelny"].Value.ToString();
                             if(chBezPolskichZnakow.Checked==true)
                             {
-                                zuszko2 = bezPolskich(dgvNaglowek.Rows[0].Cells["dok_mnem"].Value.ToString() + " " + dgvNaglowek.Rows[0].Cells["dok_nrpelny"].Value.ToString());
+                                naglowekParagonu = bezPolskich(dgvNaglowek.Rows[0].Cells["dok_mnem"].Value.ToString() + " " + dgvNaglowek.Rows[0].Cells["dok_nrpelny"].Value.ToString());
                                 inicjaly = bezPolskich(inicjaly);
                             }
                             // "AB" becomes " - AB", or "" when initials are off. The same text is
@@ -389,7 +389,7 @@ namespace elzab
 
                             // The receipt is opened with the number of grid rows as its line
                             // count.
-                            posnetTh.rozpocznijParagon(PosnetThermal.TrybDzialania.offLine, dgvPozycje.Rows.Count, zuszko2 + inicjalyParagonu);
+                            posnetTh.rozpocznijParagon(PosnetThermal.TrybDzialania.offLine, dgvPozycje.Rows.Count, naglowekParagonu + inicjalyParagonu);
 
                             // Lines are sent only when the printer reports itself online, with
                             // paper and no mechanism error.
@@ -399,10 +399,10 @@ namespace elzab
                                 foreach (System.Windows.Forms.DataGridViewRow r in dgvPozycje.Rows)
                                 {
 
-                                    Double k;
-                                    Double u;
-                                    k = (Double)Convert.ToDouble(r.Cells["ilosc"].Value.ToString());
-                                    u = (Double)Convert.ToDouble(r.Cells["cena"].Value.ToString());
+                                    Double ilosc;
+                                    Double cena;
+                                    ilosc = Convert.ToDouble(r.Cells["ilosc"].Value.ToString());
+                                    cena = Convert.ToDouble(r.Cells["cena"].Value.ToString());
                                     string vaty = "";
                                     // Rates are compared as text with the saved mappings, so "23%"
                                     // must match exactly. The first letter from A to G that
@@ -454,36 +454,36 @@ namespace elzab
                                             }
                                         }
                                     }
-                                    string zuszko = r.Cells["nazwa"].Value.ToString();
+                                    string nazwaPozycji = r.Cells["nazwa"].Value.ToString();
                                     // Names are cut to 39 characters before the Polish letters are
                                     // replaced. Each replacement is one character, so the length
                                     // stays at most 39.
                                     if (r.Cells["nazwa"].Value.ToString().Length > 39)
                                     {
-                                        zuszko = r.Cells["nazwa"].Value.ToString().Substring(0, 39);
+                                        nazwaPozycji = r.Cells["nazwa"].Value.ToString().Substring(0, 39);
                                     }
                                     if (chBezPolskichZnakow.Checked == true)
                                     {
-                                        zuszko = bezPolskich(zuszko);
+                                        nazwaPozycji = bezPolskich(nazwaPozycji);
                                     }
                                     if(cbDodawaniePozycji.Text== "Bez jednostki miary")
                                     {
 
                                 // Printer line numbers are 1-based grid indexes.
-                                posnetTh.sprzedajTowarBezRabatu(r.Index + 1, zuszko, k, vaty, u);
-                                    laWynik.Text = laWynik.Text+"dodano: " + zuszko + "\r\n";
+                                posnetTh.sprzedajTowarBezRabatu(r.Index + 1, nazwaPozycji, ilosc, vaty, cena);
+                                    laWynik.Text = laWynik.Text+"dodano: " + nazwaPozycji + "\r\n";
                                     }
                                     else
                                     {
                                         if (cbDodawaniePozycji.Text == "Tryb Innova")
                                         {
-                                            posnetTh.sprzedajTowarInnova(r.Index + 1, zuszko, r.Cells["jm"].Value.ToString(), k, vaty, u, 0);
-                                            laWynik.Text = laWynik.Text+"dodano: " + zuszko + "\r\n";
+                                            posnetTh.sprzedajTowarInnova(r.Index + 1, nazwaPozycji, r.Cells["jm"].Value.ToString(), ilosc, vaty, cena, 0);
+                                            laWynik.Text = laWynik.Text+"dodano: " + nazwaPozycji + "\r\n";
                                         }
                                         else
                                         {
-                                            posnetTh.sprzedajTowar(r.Index + 1, zuszko, r.Cells["jm"].Value.ToString(), k, vaty, u, 0);
-                                            laWynik.Text = laWynik.Text + "dodano: " + zuszko + "\r\n";
+                                            posnetTh.sprzedajTowar(r.Index + 1, nazwaPozycji, r.Cells["jm"].Value.ToString(), ilosc, vaty, cena, 0);
+                                            laWynik.Text = laWynik.Text + "dodano: " + nazwaPozycji + "\r\n";
 
 
 
@@ -494,9 +494,9 @@ namespace elzab
                                      // so the document is not marked as fiscalised.
                                      if (posnetTh.enq_RozkazPoprawny == false)
                                         {
-                                            MessageBox.Show("Dodawanie pozycji " + (r.Index + 1).ToString() + ", cena i ilość nie może być zero" + "\r\n" + posnetTh.bladRozkazu + "\r\n Pozycja: " + zuszko + " cena: " + u + " ilość: " + k);
+                                            MessageBox.Show("Dodawanie pozycji " + (r.Index + 1).ToString() + ", cena i ilość nie może być zero" + "\r\n" + posnetTh.bladRozkazu + "\r\n Pozycja: " + nazwaPozycji + " cena: " + cena + " ilość: " + ilosc);
 
-                                        laWynik.Text = laWynik.Text+"Dodawanie pozycji " + (r.Index + 1).ToString() + ", cena i ilość nie może być zero" + "\r\n" + posnetTh.bladRozkazu + "\r\n Pozycja: " + zuszko + " cena: " + u + " ilość: " + k + "\r\n";
+                                        laWynik.Text = laWynik.Text+"Dodawanie pozycji " + (r.Index + 1).ToString() + ", cena i ilość nie może być zero" + "\r\n" + posnetTh.bladRozkazu + "\r\n Pozycja: " + nazwaPozycji + " cena: " + cena + " ilość: " + ilosc + "\r\n";
                                         this.WindowState = FormWindowState.Normal;
                                             posnetTh.anulujParagon();
                                             posnetTh.zamknijPort();
@@ -509,33 +509,33 @@ namespace elzab
                                 // ms), before the receipt is closed. It blocks the UI thread.
                                 System.Threading.Thread.Sleep(Convert.ToInt16(nrCzasOpoznienia.Value) * 1000);
                                 laWynik.Text = laWynik.Text + "kończenie paragonu\r\n";
-                                int k1=0, k2=0, k3 = 0, k4=0;
+                                int jestGotowka=0, jestKarta=0, jestCzek = 0, jestBon=0;
                                 // Only the exact text "Karta płatnicza" marks payment by card
-                                // (k2). Every other form, transfers included, goes to k1.
+                                // (jestKarta). Every other form, transfers included, goes to jestGotowka.
                                 if (dgvNaglowek.Rows[0].Cells["dok_zaplaconoForma"].Value.ToString() == "Karta płatnicza")
                                 {
-                                    k2 = 1;
+                                    jestKarta = 1;
                                 }
                                 else
                                 {
                                     if (dgvNaglowek.Rows[0].Cells["dok_zaplaconoForma"].Value.ToString().Contains("Przelew"))
                                     {
-                                        k1 = 1;
+                                        jestGotowka = 1;
                                     }
                                     else
                                     {
-                                        k1 = 1;
+                                        jestGotowka = 1;
                                     }
                                 }
                                 // In this mode no payment forms are sent, so the printer records
                                 // cash.
                                 if(cbZapisParagonu.Text == "Bez form płatności (zawsze gotówka)")
                                 {
-                                    posnetTh.zakonczParagon(" " + inicjalyParagonu, zuszko2 + inicjalyParagonu);
+                                    posnetTh.zakonczParagon(" " + inicjalyParagonu, naglowekParagonu + inicjalyParagonu);
                                 }
                                 else
                                 {
-                                    posnetTh.zakonczParagon(0, 0, inicjalyParagonu, k1, k2, k3, k4, zuszko2 + inicjalyParagonu, "");
+                                    posnetTh.zakonczParagon(0, 0, inicjalyParagonu, jestGotowka, jestKarta, jestCzek, jestBon, naglowekParagonu + inicjalyParagonu, "");
                                 }
 
                                 // Only a confirmed transaction clears the error counter. A failed
@@ -631,8 +631,8 @@ namespace elzab
             }
             catch (Exception edd)
             {
-                MessageBox.Show("Błąd e1: " + edd.Message.ToString());
-                laWynik.Text = laWynik.Text + "Błąd e1: " + edd.Message.ToString() + "\r\n";
+                MessageBox.Show("Błąd e1: " + edd.Message);
+                laWynik.Text = laWynik.Text + "Błąd e1: " + edd.Message + "\r\n";
                 this.WindowState = FormWindowState.Normal;
             }
          
@@ -691,7 +691,7 @@ namespace elzab
             {
                 // Convert.ToInt32 throws on empty or non-numeric text. The catch then reports it
                 // and nothing is printed.
-                if (Convert.ToString(Convert.ToInt32(textComIP.Text.ToString())) == Convert.ToString(""))
+                if (Convert.ToString(Convert.ToInt32(textComIP.Text)) == "")
                 {
                     MessageBox.Show("Wypełnij nr portu");
                     return;
@@ -711,7 +711,7 @@ namespace elzab
                 {
                     // Dashes and spaces are removed so a NIP like "123-456-78-90" has 10
                     // characters for the length check.
-                    paragon_com("", Convert.ToInt32(textComIP.Text.ToString()), dgvNaglowek.Rows[0].Cells["adr_nip"].FormattedValue.ToString().Replace("-", "").Replace(" ", ""), dgvPozycje);
+                    paragon_com("", Convert.ToInt32(textComIP.Text), dgvNaglowek.Rows[0].Cells["adr_nip"].FormattedValue.ToString().Replace("-", "").Replace(" ", ""), dgvPozycje);
                 }
                 catch (Exception ex)
                 {
@@ -726,7 +726,7 @@ namespace elzab
                     {
                         // The port number from textPort is passed as the port, so paragon_com
                         // opens it as a COM port number.
-                        paragon_com(textComIP.Text.ToString(), Convert.ToInt32(textPort.Text.ToString()), dgvNaglowek.Rows[0].Cells["adr_nip"].FormattedValue.ToString().Replace("-", "").Replace(" ", ""), dgvPozycje);
+                        paragon_com(textComIP.Text, Convert.ToInt32(textPort.Text), dgvNaglowek.Rows[0].Cells["adr_nip"].FormattedValue.ToString().Replace("-", "").Replace(" ", ""), dgvPozycje);
                     }
                     catch (Exception ex)
                     {
@@ -744,7 +744,7 @@ namespace elzab
         /// <summary>
         /// Saves the settings and then closes the form.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void btZapiszIZamknij_Click(object sender, EventArgs e)
         {
             btZapisz_Click(null, null);
             Close();
