@@ -293,8 +293,8 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Manager
         /// <summary>
         /// Выполняет получение информации о плагине по его внутреннему имени
         /// </summary>
-        /// <param name="plugiName">Внутреннее имя плагина</param>
-        public static PluginInfo GetPluginByInnerName(string plugiName)
+        /// <param name="pluginName">Внутреннее имя плагина</param>
+        public static PluginInfo GetPluginByInnerName(string pluginName)
         {
             if (__LoadedPlugins == null)
             {
@@ -310,7 +310,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Manager
             // first hit.
             foreach (PluginInfo pluginInfoItem in __LoadedPlugins)
             {
-                if (pluginInfoItem.Plugin != null && pluginInfoItem.Plugin.Name == plugiName)
+                if (pluginInfoItem.Plugin != null && pluginInfoItem.Plugin.Name == pluginName)
                 {
                     pluginInfo = pluginInfoItem;
                 }
