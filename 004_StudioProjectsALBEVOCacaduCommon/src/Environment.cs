@@ -108,8 +108,8 @@ namespace Studio.Projects.ALBEVO.Cacadu.Common
         {
             // The file is named after the assembly that holds the type, so every type in one
             // plugin assembly maps to the same file.
-            string plugin__name = Assembly.GetAssembly(type).GetName().Name;
-            return Environment.GetPluginLibFilePath(plugin__name);
+            string plugin_name = Assembly.GetAssembly(type).GetName().Name;
+            return Environment.GetPluginLibFilePath(plugin_name);
         }
 
         public static string GetPluginConfigDirectory()
@@ -124,8 +124,8 @@ namespace Studio.Projects.ALBEVO.Cacadu.Common
 
         public static string GetPluginConfigFilePath(Type type)
         {
-            string plugin__name = Assembly.GetAssembly(type).GetName().Name;
-            return Environment.GetPluginConfigFilePath(plugin__name);
+            string plugin_name = Assembly.GetAssembly(type).GetName().Name;
+            return Environment.GetPluginConfigFilePath(plugin_name);
         }
 
         public static string GetAppConfigFilePath()
