@@ -21,7 +21,7 @@ namespace Program
             this.dgvUmowy = new System.Windows.Forms.DataGridView();
             this.dgvNaglowekWyposazenie = new System.Windows.Forms.DataGridView();
             this.panel1 = new System.Windows.Forms.Panel();
-            this.button3 = new System.Windows.Forms.Button();
+            this.btOdswiez = new System.Windows.Forms.Button();
             this.toolStrip1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.dgvUmowy)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.dgvNaglowekWyposazenie)).BeginInit();
@@ -74,21 +74,21 @@ namespace Program
             // 
             // panel1
             // 
-            this.panel1.Controls.Add(this.button3);
+            this.panel1.Controls.Add(this.btOdswiez);
             this.panel1.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panel1.Name = "panel1";
             this.panel1.Size = new System.Drawing.Size(884, 36);
             this.panel1.TabIndex = 2;
             // 
-            // button3
+            // btOdswiez
             // 
-            this.button3.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.button3.Location = new System.Drawing.Point(797, 6);
-            this.button3.Name = "button3";
-            this.button3.Size = new System.Drawing.Size(75, 24);
-            this.button3.TabIndex = 0;
-            this.button3.Text = "Odśwież";
-            this.button3.Click += new System.EventHandler(this.button3_Click);
+            this.btOdswiez.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.btOdswiez.Location = new System.Drawing.Point(797, 6);
+            this.btOdswiez.Name = "btOdswiez";
+            this.btOdswiez.Size = new System.Drawing.Size(75, 24);
+            this.btOdswiez.TabIndex = 0;
+            this.btOdswiez.Text = "Odśwież";
+            this.btOdswiez.Click += new System.EventHandler(this.btOdswiez_Click);
             // 
             // Umowy
             // 
@@ -114,6 +114,6 @@ namespace Program
         private System.Windows.Forms.ToolStripButton tbtWypiszZk;
         private System.Windows.Forms.DataGridView dgvNaglowekWyposazenie;
         private System.Windows.Forms.Panel panel1;
-        private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.Button btOdswiez;
     }
 }

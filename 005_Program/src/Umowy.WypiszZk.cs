@@ -35,7 +35,7 @@ namespace Program
                     // defaults to No.
                     if (dgvUmowy.CurrentRow.Cells["umo_nrroz"].Value.ToString() != Properties.Settings.Default.ProgramSymbolZlec)
                     {
-                        if (!uprawnieniaOdczt("91107001"))
+                        if (!uprawnieniaOdczyt("91107001"))
                         {
                             MessageBox.Show("Uwaga wystawiasz Dokument z innego oddziału niż Umowa (" + dgvUmowy.CurrentRow.Cells["umo_nrroz"].Value.ToString() + ")\r\n\r\nNie masz uprawnień do tej czynności. Zmień oddział", "Informacja", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             return;
@@ -55,7 +55,7 @@ namespace Program
                     {
                         fv f = new fv();
                         f.zl_id = dgvUmowy.CurrentRow.Cells["rez_id"].Value.ToString();
-                        f.zl_numer = dgvUmowy.CurrentRow.Cells["umo_nrpelny"].Value.ToString(); ;
+                        f.zl_numer = dgvUmowy.CurrentRow.Cells["umo_nrpelny"].Value.ToString();
                         f.Size = Properties.Settings.Default.OknoSprzedazFV;
                         // dok_typ 2010 together with zUmowy makes the shared invoice window act as
                         // a customer order built from the contract. zl_id carries the reservation
@@ -180,7 +180,7 @@ namespace Program
                             // reservation.
                             decimal ceb = Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_cenabrutto"].FormattedValue.ToString());
                             decimal cep = 0;
-                            decimal cs = Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_dni"].FormattedValue.ToString());
+                            decimal ilosc = Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_dni"].FormattedValue.ToString());
                             decimal rab = Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_rabat"].FormattedValue.ToString());
                             string nazwa = "Wynajem " + dgvUmowy.CurrentRow.Cells["pojazd"].FormattedValue.ToString();
                             string opis = "";
@@ -197,7 +197,7 @@ namespace Program
                             pozycja.Jm = dgvUmowy.CurrentRow.Cells["jednostka"].FormattedValue.ToString();
                             pozycja.CenaBruttoPrzedRabatem = ceb;
                             pozycja.RabatProcent = rab;
-                            pozycja.IloscJm = cs;
+                            pozycja.IloscJm = ilosc;
                             // When equipment is billed "osobno", each child reservation becomes
                             // its own line. The grid is bound only so its formatted cells can be
                             // read back.
@@ -216,8 +216,8 @@ namespace Program
                                 foreach (DataGridViewRow drw in dgvNaglowekWyposazenie.Rows)
                                 {
                                     ceb = Convert.ToDecimal(drw.Cells["cenaJednostkiBrutto"].FormattedValue.ToString());
-                                    cs = Convert.ToDecimal(drw.Cells["rez_dni"].FormattedValue.ToString());
-                                    rab = Convert.ToDecimal("0");
+                                    ilosc = Convert.ToDecimal(drw.Cells["rez_dni"].FormattedValue.ToString());
+                                    rab = 0;
                                     nazwa = "Wynajem " + drw.Cells["pojazd"].FormattedValue.ToString();
                                     opis = "";
                                     if (nazwa.Length > 50)
@@ -231,7 +231,7 @@ namespace Program
                                     pozycja.Jm = drw.Cells["Jednostka"].FormattedValue.ToString();
                                     pozycja.CenaBruttoPrzedRabatem = ceb;
                                     pozycja.RabatProcent = rab;
-                                    pozycja.IloscJm = cs;
+                                    pozycja.IloscJm = ilosc;
                                 }
 
                             }
@@ -272,7 +272,7 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                                 {
                                     ceb = Convert.ToDecimal(dr["cenaBrutto"].ToString());
                                     cep = Convert.ToDecimal(dr["cenaBruttoPo"].ToString());
-                                    cs = Convert.ToDecimal(dr["ilosc"].ToString());
+                                    ilosc = Convert.ToDecimal(dr["ilosc"].ToString());
                                     rab = Convert.ToDecimal(dr["rezp_rabat"].ToString());
                                     nazwa = dr["nazwa"].ToString();
                                     opis = dr["opisNasz"].ToString();
@@ -291,7 +291,7 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                                     pozycja.Opis = opis;
                                     pozycja.Jm = dr["jm"].ToString();
                                     pozycja.CenaBruttoPrzedRabatem = ceb;
-                                    pozycja.IloscJm = cs;
+                                    pozycja.IloscJm = ilosc;
                                     // The gross price after discount is set after quantity, so the
                                     // stored price, not rezp_rabat, fixes the final line price.
                                     pozycja.CenaBruttoPoRabacie = cep;
@@ -301,7 +301,7 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                                     int symbol = Convert.ToInt32(dr["tw_id"].ToString());
                                     ceb = Convert.ToDecimal(dr["cenaBrutto"].ToString());
                                     cep = Convert.ToDecimal(dr["cenaBruttoPo"].ToString());
-                                    cs = Convert.ToDecimal(dr["ilosc"].ToString());
+                                    ilosc = Convert.ToDecimal(dr["ilosc"].ToString());
                                     rab = Convert.ToDecimal(dr["rezp_rabat"].ToString());
                                     opis = dr["opisNasz"].ToString();
                                     pozycja = dokument.Pozycje.Dodaj(symbol);
@@ -315,7 +315,7 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                                     catch { }
                                     pozycja.Opis = opis;
                                     pozycja.CenaBruttoPrzedRabatem = ceb;
-                                    pozycja.IloscJm = cs;
+                                    pozycja.IloscJm = ilosc;
                                     pozycja.CenaBruttoPoRabacie = cep;
                                 }
 
@@ -325,8 +325,8 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                             if (Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["nadLimit"].FormattedValue.ToString()) > 0)
                             {
                                 ceb = Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_limitcenabrutto"].FormattedValue.ToString());
-                                cs = Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["nadLimit"].FormattedValue.ToString());
-                                rab = Convert.ToDecimal("0");
+                                ilosc = Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["nadLimit"].FormattedValue.ToString());
+                                rab = 0;
                                 nazwa = "Nadlimit licznika";
                                 opis = "Licznik od: " + Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_licznikStart"].FormattedValue.ToString()).ToString("n1");
                                 opis += " do: " + Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_licznikStop"].FormattedValue.ToString()).ToString("n1");
@@ -338,15 +338,15 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                                 pozycja.Jm = "szt.";
                                 pozycja.CenaBruttoPrzedRabatem = ceb;
                                 pozycja.RabatProcent = rab;
-                                pozycja.IloscJm = cs;
+                                pozycja.IloscJm = ilosc;
                             }
                             // Fuel is billed only when litres used are greater than 0, at the
                             // reservation fuel price.
                             if (Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_paliwoZuzyte"].FormattedValue.ToString()) > 0)
                             {
                                 ceb = Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_paliwoCena"].FormattedValue.ToString());
-                                cs = Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_paliwoZuzyte"].FormattedValue.ToString());
-                                rab = Convert.ToDecimal("0");
+                                ilosc = Convert.ToDecimal(dgvUmowy.CurrentRow.Cells["rez_paliwoZuzyte"].FormattedValue.ToString());
+                                rab = 0;
                                 nazwa = "Paliwo zużyte";
                                 opis = "";
                                 pozycja = dokument.Pozycje.DodajUslugeJednorazowa();
@@ -355,7 +355,7 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                                 pozycja.Jm = "L.";
                                 pozycja.CenaBruttoPrzedRabatem = ceb;
                                 pozycja.RabatProcent = rab;
-                                pozycja.IloscJm = cs;
+                                pozycja.IloscJm = ilosc;
                             }
                             // The main Subiekt window is hidden so that only the document window
                             // is shown for editing. Wyswietl returns after the user closes it.
@@ -380,7 +380,7 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                                             wyslijFv += " update [nex_wyp__rezerwacje] set [rez_status] = " + Properties.Settings.Default.rezerwacjeStatusPoSprzedaz + " where [rez_id]=@rezId or [rez_idOjca] =@rezId";
                                         }
                                         SqlCommand cmdMax1 = new SqlCommand(wyslijFv, polaczMax1);
-                                        cmdMax1.Parameters.AddWithValue("@idfv", Convert.ToString((object)dokument.Identyfikator));
+                                        cmdMax1.Parameters.AddWithValue("@idfv", Convert.ToString(dokument.Identyfikator));
                                         cmdMax1.Parameters.AddWithValue("@numerPelny", Convert.ToString((object)dokument.NumerPelny));
                                         cmdMax1.Parameters.AddWithValue("@umofId", dgvUmowy.CurrentRow.Cells["umof_id"].FormattedValue.ToString());
                                         cmdMax1.Parameters.AddWithValue("@rezId", dgvUmowy.CurrentRow.Cells["rez_id"].FormattedValue.ToString());
@@ -412,7 +412,7 @@ inner join nex_wyp__rezerwacje on rez_id = rezp_rezid
                 }
                 // Refreshes the contract list. Early returns skip this, and so does any exception
                 // shown by the outer catch.
-                button3_Click(null, null);
+                btOdswiez_Click(null, null);
             }
             catch (Exception ex) { MessageBox.Show("Błąd: \r\n" + ex.Message); }
         }

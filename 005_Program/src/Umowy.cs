@@ -18,14 +18,14 @@ namespace Program
 
         private void Umowy_Load(object sender, EventArgs e)
         {
-            button3_Click(null, null);
+            btOdswiez_Click(null, null);
         }
 
         /// <summary>
         /// Fills the contract list: each contract with its document link (umof_id), its reservation and
         /// vehicle, and the meter figures (nadLimit is the distance over the limit of the rental days).
         /// </summary>
-        private void button3_Click(object sender, EventArgs e)
+        private void btOdswiez_Click(object sender, EventArgs e)
         {
             SqlDataAdapter da = new SqlDataAdapter(
                 @"select umo_nrpelny, umo_nrroz, umo_idkh, kh_nazwa, umof_id, umof_idfv, rez_id, poj_nrrej+' '+poj_marka+' '+poj_model pojazd"
@@ -58,7 +58,7 @@ namespace Program
         /// <summary>
         /// Whether the program's user holds the permission code.
         /// </summary>
-        private bool uprawnieniaOdczt(string kod)
+        private bool uprawnieniaOdczyt(string kod)
         {
             SqlConnection conn = new SqlConnection(polacz);
             SqlCommand zapytanie = new SqlCommand("select count(*) from nex_wyp_uprawnienia where upr_uzytkownik=@uzytkownik and upr_kod=@kod", conn);
@@ -70,7 +70,7 @@ namespace Program
         }
         /// <summary>
         /// Issues an "other sale" document for the contract in the current row, either through
-        /// enova or through the built-in sales form, then refreshes via button3_Click.
+        /// enova or through the built-in sales form, then refreshes via btOdswiez_Click.
         /// </summary>
         private void tbtWypiszSI_Click(object sender, EventArgs e)
         {// Sprzedaż inna
@@ -84,7 +84,7 @@ namespace Program
                     // 91107001 and then an explicit Yes; No is the default button.
                     if (dgvUmowy.CurrentRow.Cells["umo_nrroz"].Value.ToString() != Properties.Settings.Default.ProgramSymbolZlec)
                     {
-                        if (uprawnieniaOdczt("91107001") == false)
+                        if (uprawnieniaOdczyt("91107001") == false)
                         {
                             MessageBox.Show("Uwaga wystawiasz Dokument z innego oddziału niż Umowa (" + dgvUmowy.CurrentRow.Cells["umo_nrroz"].Value.ToString() + ")" + "\r\n\r\nNie masz uprawnień do tej czynności. Zmień oddział", "Informacja", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             return;
@@ -179,7 +179,7 @@ namespace Program
                 }
                 // Runs on every path that falls through the try, including when no row is
                 // processed.
-                button3_Click(null, null);
+                btOdswiez_Click(null, null);
             }
             catch (Exception ex) { MessageBox.Show("Błąd: \r\n" + ex.Message); }
         }
