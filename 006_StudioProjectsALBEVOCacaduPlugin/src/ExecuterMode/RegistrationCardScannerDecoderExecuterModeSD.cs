@@ -66,12 +66,11 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library.ExecuterMode
         /// </summary>
         private void __ValidateFilePath(string resultSaveFilePath, bool deleteFile)
         {
-            string filePath = string.Empty;
-            filePath = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(resultSaveFilePath));
-            System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(filePath);
+            string directoryPath = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(resultSaveFilePath));
+            System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(directoryPath);
             if (!di.Exists)
             {
-                throw new System.IO.DirectoryNotFoundException("Katalog: " + filePath + " nie istnieje!");
+                throw new System.IO.DirectoryNotFoundException("Katalog: " + directoryPath + " nie istnieje!");
             }
             System.IO.FileInfo fi = new System.IO.FileInfo(resultSaveFilePath);
             if (!fi.Exists)
@@ -88,11 +87,11 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library.ExecuterMode
             //Start od pobrania danych ze skanera i wywoałania odpowiedniej zapisu danych
             __SilentModeResultScanResultNotRecived = true;
             __SilentModeError = null;
-            RegistrationCardScannerDecoder __scannerDecoder = new RegistrationCardScannerDecoder();
-            __scannerDecoder.RegistrationCardErrorSerialRecived += __ScannerDecoder_RegistrationCardErrorRecived;
-            __scannerDecoder.RegistrationCardErrorDataRecived += __ScannerDecoder_RegistrationCardErrorDataRecived;
-            __scannerDecoder.RegistrationCardReciveCompleted += __Scanner_RegistrationCardReciveCompleted;
-            __scannerDecoder.DecodeAsynchronously();
+            RegistrationCardScannerDecoder scannerDecoder = new RegistrationCardScannerDecoder();
+            scannerDecoder.RegistrationCardErrorSerialRecived += __ScannerDecoder_RegistrationCardErrorRecived;
+            scannerDecoder.RegistrationCardErrorDataRecived += __ScannerDecoder_RegistrationCardErrorDataRecived;
+            scannerDecoder.RegistrationCardReciveCompleted += __Scanner_RegistrationCardReciveCompleted;
+            scannerDecoder.DecodeAsynchronously();
             // Blocks the calling thread until a result has been written or the scanner reported an
             // error, which is then thrown here.
             while (__SilentModeResultScanResultNotRecived)
