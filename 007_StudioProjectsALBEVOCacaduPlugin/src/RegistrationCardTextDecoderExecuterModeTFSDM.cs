@@ -87,9 +87,8 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Library
 
         private void __ValidateSaveFilePath(String filePath)
         {
-            String directoryPath = String.Empty;
             // A bare file name stands for the working folder.
-            directoryPath = Path.GetDirectoryName(Path.GetFullPath(filePath));
+            String directoryPath = Path.GetDirectoryName(Path.GetFullPath(filePath));
             DirectoryInfo directorySave = new DirectoryInfo(directoryPath);
             if (!directorySave.Exists)
             {
