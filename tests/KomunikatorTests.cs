@@ -50,7 +50,7 @@ namespace Tests
             return form;
         }
 
-        static ComboBox Recipients(Form form) { return Gui.Field<ComboBox>(form, "comboBox1"); }
+        static ComboBox Recipients(Form form) { return Gui.Field<ComboBox>(form, "cbOdbiorcy"); }
 
         [Fact]
         public void Recipients_ListBroadcastFirstThenSenders()
@@ -63,7 +63,7 @@ namespace Tests
                 recipients.SelectedIndex = 1;
                 recipients.SelectedIndex = 2;
                 Assert.Equal("Anna; Zenon; ", form.textDo.Text);
-                Gui.Call(form, "pictureBox1_Click", form, EventArgs.Empty);
+                Gui.Call(form, "pbWyczysc_Click", form, EventArgs.Empty);
                 Assert.Equal("", form.textDo.Text);
                 form.Close();
             });

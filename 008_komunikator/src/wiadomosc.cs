@@ -19,8 +19,8 @@ namespace komunikator
         private TableLayoutPanel tableLayoutPanel2;
         private Panel panel1;
         private Label label1;
-        private ComboBox comboBox1;
-        private PictureBox pictureBox1;
+        private ComboBox cbOdbiorcy;
+        private PictureBox pbWyczysc;
         public TextBox textDo;
         private Panel panel2;
         public Button btWyslij;
@@ -41,13 +41,12 @@ namespace komunikator
             this.wyslijWiadomosc();
         }
 
-        private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void cbOdbiorcy_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (this.comboBox1.Text != "")
+            if (this.cbOdbiorcy.Text != "")
             {
-                TextBox box = this.textDo;
-                box.Text = box.Text + this.comboBox1.Text + "; ";
-                this.comboBox1.Text = "";
+                this.textDo.Text += this.cbOdbiorcy.Text + "; ";
+                this.cbOdbiorcy.Text = "";
             }
         }
 
@@ -58,7 +57,7 @@ namespace komunikator
                 PingReply reply = new Ping().Send(Properties.Settings.Default.adresTestuInternetu);
                 // RoundtripTime is in milliseconds, so only a reply within 1–4999 ms counts as
                 // online. A failed ping reports 0 and so counts as offline.
-                if ((reply.RoundtripTime > 0L) && (reply.RoundtripTime < 0x1388L))
+                if ((reply.RoundtripTime > 0L) && (reply.RoundtripTime < 5000L))
                 {
                     return true;
                 }
@@ -86,17 +85,17 @@ namespace komunikator
             this.textWiadomosc = new TextBox();
             this.panel1 = new Panel();
             this.label1 = new Label();
-            this.comboBox1 = new ComboBox();
+            this.cbOdbiorcy = new ComboBox();
             this.textDo = new TextBox();
             this.panel2 = new Panel();
             this.btWyslij = new Button();
-            this.pictureBox1 = new PictureBox();
+            this.pbWyczysc = new PictureBox();
             this.nrWaznosc = new NumericUpDown();
             this.laWaznosc = new Label();
             this.tableLayoutPanel2.SuspendLayout();
             this.panel1.SuspendLayout();
             this.panel2.SuspendLayout();
-            ((ISupportInitialize)this.pictureBox1).BeginInit();
+            ((ISupportInitialize)this.pbWyczysc).BeginInit();
             ((ISupportInitialize)this.nrWaznosc).BeginInit();
             this.SuspendLayout();
             this.tableLayoutPanel2.ColumnCount = 1;
@@ -113,91 +112,91 @@ namespace komunikator
             this.tableLayoutPanel2.RowStyles.Add(new RowStyle(SizeType.Absolute, 63f));
             this.tableLayoutPanel2.RowStyles.Add(new RowStyle(SizeType.Percent, 100f));
             this.tableLayoutPanel2.RowStyles.Add(new RowStyle(SizeType.Absolute, 41f));
-            this.tableLayoutPanel2.Size = new Size(0x3b3, 570);
+            this.tableLayoutPanel2.Size = new Size(947, 570);
             this.tableLayoutPanel2.TabIndex = 3;
             this.textTemat.Dock = DockStyle.Fill;
-            this.textTemat.Font = new Font("Microsoft Sans Serif", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0xee);
+            this.textTemat.Font = new Font("Microsoft Sans Serif", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 238);
             this.textTemat.ForeColor = Color.Navy;
-            this.textTemat.Location = new Point(3, 0x42);
+            this.textTemat.Location = new Point(3, 66);
             this.textTemat.Multiline = true;
             this.textTemat.Name = "textTemat";
             this.textTemat.ScrollBars = ScrollBars.Both;
-            this.textTemat.Size = new Size(0x3ad, 0x39);
+            this.textTemat.Size = new Size(941, 57);
             this.textTemat.TabIndex = 1;
             this.textWiadomosc.Dock = DockStyle.Fill;
-            this.textWiadomosc.Font = new Font("Microsoft Sans Serif", 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0xee);
-            this.textWiadomosc.Location = new Point(3, 0x81);
+            this.textWiadomosc.Font = new Font("Microsoft Sans Serif", 9.75f, FontStyle.Regular, GraphicsUnit.Point, 238);
+            this.textWiadomosc.Location = new Point(3, 129);
             this.textWiadomosc.Multiline = true;
             this.textWiadomosc.Name = "textWiadomosc";
             this.textWiadomosc.ScrollBars = ScrollBars.Both;
-            this.textWiadomosc.Size = new Size(0x3ad, 0x18d);
+            this.textWiadomosc.Size = new Size(941, 397);
             this.textWiadomosc.TabIndex = 2;
-            this.panel1.Controls.Add(this.pictureBox1);
+            this.panel1.Controls.Add(this.pbWyczysc);
             this.panel1.Controls.Add(this.label1);
-            this.panel1.Controls.Add(this.comboBox1);
+            this.panel1.Controls.Add(this.cbOdbiorcy);
             this.panel1.Controls.Add(this.textDo);
             this.panel1.Controls.Add(this.laWaznosc);
             this.panel1.Controls.Add(this.nrWaznosc);
             this.panel1.Location = new Point(3, 3);
             this.panel1.Name = "panel1";
-            this.panel1.Size = new Size(0x3ad, 0x39);
+            this.panel1.Size = new Size(941, 57);
             this.panel1.TabIndex = 8;
             this.label1.AutoSize = true;
-            this.label1.Location = new Point(3, 0x1d);
+            this.label1.Location = new Point(3, 29);
             this.label1.Name = "label1";
-            this.label1.Size = new Size(0x18, 13);
+            this.label1.Size = new Size(24, 13);
             this.label1.TabIndex = 5;
             this.label1.Text = "Do:";
-            this.comboBox1.FormattingEnabled = true;
-            this.comboBox1.Location = new Point(6, 3);
-            this.comboBox1.Name = "comboBox1";
-            this.comboBox1.Size = new Size(0x11a, 0x15);
-            this.comboBox1.TabIndex = 4;
-            this.comboBox1.SelectedIndexChanged += new EventHandler(this.comboBox1_SelectedIndexChanged);
-            this.textDo.Location = new Point(0x21, 0x1a);
+            this.cbOdbiorcy.FormattingEnabled = true;
+            this.cbOdbiorcy.Location = new Point(6, 3);
+            this.cbOdbiorcy.Name = "cbOdbiorcy";
+            this.cbOdbiorcy.Size = new Size(282, 21);
+            this.cbOdbiorcy.TabIndex = 4;
+            this.cbOdbiorcy.SelectedIndexChanged += new EventHandler(this.cbOdbiorcy_SelectedIndexChanged);
+            this.textDo.Location = new Point(33, 26);
             this.textDo.Multiline = true;
             this.textDo.Name = "textDo";
             this.textDo.ScrollBars = ScrollBars.Both;
-            this.textDo.Size = new Size(0xff, 0x1f);
+            this.textDo.Size = new Size(255, 31);
             this.textDo.TabIndex = 0;
             this.textDo.TextChanged += new EventHandler(this.textDo_TextChanged);
             this.panel2.Controls.Add(this.btWyslij);
             this.panel2.Dock = DockStyle.Fill;
-            this.panel2.Location = new Point(3, 0x214);
+            this.panel2.Location = new Point(3, 532);
             this.panel2.Name = "panel2";
-            this.panel2.Size = new Size(0x3ad, 0x23);
+            this.panel2.Size = new Size(941, 35);
             this.panel2.TabIndex = 4;
-            this.btWyslij.BackColor = Color.FromArgb(0xc2, 0xd9, 240);
+            this.btWyslij.BackColor = Color.FromArgb(194, 217, 240);
             this.btWyslij.FlatStyle = FlatStyle.Flat;
             this.btWyslij.Location = new Point(3, 7);
             this.btWyslij.Name = "btWyslij";
-            this.btWyslij.Size = new Size(0x4b, 0x17);
+            this.btWyslij.Size = new Size(75, 23);
             this.btWyslij.TabIndex = 3;
             this.btWyslij.Text = "Wyślij";
             this.btWyslij.UseVisualStyleBackColor = false;
             this.btWyslij.Click += new EventHandler(this.btWyslij_Click);
-            this.pictureBox1.Image = Properties.Resources.x003;
-            this.pictureBox1.Location = new Point(910, 0x1a);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new Size(0x1c, 0x1f);
-            this.pictureBox1.SizeMode = PictureBoxSizeMode.Zoom;
-            this.pictureBox1.TabIndex = 6;
-            this.pictureBox1.TabStop = false;
-            this.pictureBox1.Click += new EventHandler(this.pictureBox1_Click);
-            this.nrWaznosc.Location = new Point(0x126, 0x1f);
+            this.pbWyczysc.Image = Properties.Resources.wyczysc;
+            this.pbWyczysc.Location = new Point(910, 26);
+            this.pbWyczysc.Name = "pbWyczysc";
+            this.pbWyczysc.Size = new Size(28, 31);
+            this.pbWyczysc.SizeMode = PictureBoxSizeMode.Zoom;
+            this.pbWyczysc.TabIndex = 6;
+            this.pbWyczysc.TabStop = false;
+            this.pbWyczysc.Click += new EventHandler(this.pbWyczysc_Click);
+            this.nrWaznosc.Location = new Point(294, 31);
             this.nrWaznosc.Maximum = new decimal(new int[] { 200, 0, 0, 0 });
             this.nrWaznosc.Name = "nrWaznosc";
-            this.nrWaznosc.Size = new Size(0x26, 20);
+            this.nrWaznosc.Size = new Size(38, 20);
             this.nrWaznosc.TabIndex = 4;
             this.laWaznosc.AutoSize = true;
-            this.laWaznosc.Location = new Point(0x152, 0x21);
+            this.laWaznosc.Location = new Point(338, 33);
             this.laWaznosc.Name = "laWaznosc";
-            this.laWaznosc.Size = new Size(0xc2, 13);
+            this.laWaznosc.Size = new Size(194, 13);
             this.laWaznosc.TabIndex = 5;
             this.laWaznosc.Text = "Ważnośc wiadomości zbiorczej w godz.";
             base.AutoScaleDimensions = new SizeF(6f, 13f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x3b3, 570);
+            base.ClientSize = new Size(947, 570);
             base.Controls.Add(this.tableLayoutPanel2);
             base.Name = "wiadomosc";
             this.Text = "wiadomosc";
@@ -207,19 +206,19 @@ namespace komunikator
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
             this.panel2.ResumeLayout(false);
-            ((ISupportInitialize)this.pictureBox1).EndInit();
+            ((ISupportInitialize)this.pbWyczysc).EndInit();
             ((ISupportInitialize)this.nrWaznosc).EndInit();
             this.ResumeLayout(false);
         }
 
-        private void pictureBox1_Click(object sender, EventArgs e)
+        private void pbWyczysc_Click(object sender, EventArgs e)
         {
             this.textDo.Text = "";
         }
 
         private void textDo_TextChanged(object sender, EventArgs e)
         {
-            this.comboBox1.Text = "";
+            this.cbOdbiorcy.Text = "";
             if (this.textDo.Text.Contains("(Wszyscy)"))
             {
                 // Any recipient list containing "(Wszyscy)" collapses to this single entry. A
@@ -231,9 +230,9 @@ namespace komunikator
                 // so hours must be chosen afterwards.
                 this.nrWaznosc.Value = 0M;
                 this.laWaznosc.Visible = true;
-                // The box is narrowed so it ends at 0x21 + 0xff = 288 px, which clears nrWaznosc
-                // at 0x126 = 294 px.
-                this.textDo.Width = 0xff;
+                // The box is narrowed so it ends at 33 + 255 = 288 px, which clears nrWaznosc
+                // at 294 px.
+                this.textDo.Width = 255;
             }
             else
             {
@@ -241,7 +240,7 @@ namespace komunikator
                 this.nrWaznosc.Visible = false;
                 this.nrWaznosc.Value = 0M;
                 this.laWaznosc.Visible = false;
-                this.textDo.Width = 0x367;
+                this.textDo.Width = 871;
             }
         }
 
@@ -254,11 +253,11 @@ namespace komunikator
             DataTable dataTable = new DataTable();
             adapter.Fill(dataTable);
             this.connwww.Close();
-            this.comboBox1.DataSource = dataTable;
-            this.comboBox1.DisplayMember = "wia_od";
+            this.cbOdbiorcy.DataSource = dataTable;
+            this.cbOdbiorcy.DisplayMember = "wia_od";
             if (this.wia_do == "")
             {
-                this.comboBox1.Text = "";
+                this.cbOdbiorcy.Text = "";
                 this.textDo.Text = "";
                 this.textDo.Select();
             }
@@ -285,31 +284,26 @@ namespace komunikator
             {
                 // This becomes wia_zbiorcza, and it is "1" only for a broadcast with at least one
                 // hour.
-                string str = "0";
+                string zbiorcza = "0";
                 string temat = this.textTemat.Text;
                 if ((this.nrWaznosc.Value > 0M) && !this.textDo.Enabled)
                 {
-                    str = "1";
+                    zbiorcza = "1";
                     temat = temat + "\r\n- Ważność " + this.nrWaznosc.Value.ToString("n0") + " godz.";
                 }
-                MySqlCommand command = new MySqlCommand("", this.connwww);
+                MySqlCommand command;
                 try
                 {
                     this.connwww.Open();
-                    string[] strArray = new string[5];
-                    strArray[0] = "INSERT INTO `zl_komunikator`(`wia_odczyt`, `wia_data`, `wia_czas`, `wia_od`, `wia_do`, `wia_tresc`, `wia_klient`, `wia_temat`,`wia_zbiorcza`,`wia_waznosc`) VALUES (0,CURDATE(),CURTIME(),@od,@do,@tresc,@klient,@temat,";
-                    strArray[1] = str;
-                    strArray[2] = ",NOW()+INTERVAL ";
                     // The value is a whole number from 0 to 200, so "n0" never adds a group
                     // separator. For example, 24 gives "NOW()+INTERVAL 24 HOUR". Direct messages
                     // store NOW().
-                    strArray[3] = this.nrWaznosc.Value.ToString("n0");
-                    strArray[4] = " HOUR)";
-                    command = new MySqlCommand(string.Concat(strArray), this.connwww);
-                    command.Parameters.AddWithValue("@od", this.user.ToString());
-                    command.Parameters.AddWithValue("@do", this.textDo.Text.ToString());
-                    command.Parameters.AddWithValue("@tresc", this.textWiadomosc.Text.ToString());
-                    command.Parameters.AddWithValue("@klient", this.podmiot.ToString());
+                    command = new MySqlCommand("INSERT INTO `zl_komunikator`(`wia_odczyt`, `wia_data`, `wia_czas`, `wia_od`, `wia_do`, `wia_tresc`, `wia_klient`, `wia_temat`,`wia_zbiorcza`,`wia_waznosc`) VALUES (0,CURDATE(),CURTIME(),@od,@do,@tresc,@klient,@temat,"
+                        + zbiorcza + ",NOW()+INTERVAL " + this.nrWaznosc.Value.ToString("n0") + " HOUR)", this.connwww);
+                    command.Parameters.AddWithValue("@od", this.user);
+                    command.Parameters.AddWithValue("@do", this.textDo.Text);
+                    command.Parameters.AddWithValue("@tresc", this.textWiadomosc.Text);
+                    command.Parameters.AddWithValue("@klient", this.podmiot);
                     command.Parameters.AddWithValue("@temat", temat);
                     command.ExecuteNonQuery();
                     this.connwww.Close();

@@ -19,8 +19,8 @@ namespace komunikator.Properties {
             }
         }
 
-        internal static System.Drawing.Bitmap x003 {
-            get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("x003", null))); }
+        internal static System.Drawing.Bitmap wyczysc {
+            get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("wyczysc", null))); }
         }
     }
 }
