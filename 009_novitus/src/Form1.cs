@@ -168,12 +168,12 @@ namespace novitus
                 doc.LoadXml(numer_bledu);
                 XmlNode element = doc.SelectSingleNode("pakiet/blad");
                 XmlAttribute atr = element.Attributes["wartosc"];
-                if (atr.Value.ToString() != "0")
+                if (atr.Value != "0")
                 {
                     string opis_bledu;
                     // Codes absent from the table leave the description null, so the message box
                     // is shown without text.
-                    lista_bledow.TryGetValue(Convert.ToInt32(atr.Value.ToString()), out opis_bledu);
+                    lista_bledow.TryGetValue(Convert.ToInt32(atr.Value), out opis_bledu);
                     laWynik.Text += (opis_bledu) + "\r\n";
                     this.WindowState = FormWindowState.Normal;
                     tabControl1.SelectedIndex = 0;
@@ -392,7 +392,7 @@ namespace novitus
             tabelaPozycje.Columns.Add("jm", typeof(string));
             tabelaPozycje.Columns.Add("cena", typeof(decimal));
             // dodajemy wiersze do tabeli
-            tabelaPozycje.Rows.Add("TowarTestowy_A ąęśćółżź", "23%", 0, (decimal)1.5678, 3, "szt.", (decimal)1.23);
+            tabelaPozycje.Rows.Add("TowarTestowy_A ąęśćółżź", "23%", 0, 1.5678m, 3, "szt.", 1.23m);
         }
         /// <summary>
         /// Builds the whole receipt as one packet: start in offline mode, one sale line per grid
@@ -446,7 +446,7 @@ namespace novitus
                 komenda = komenda + "<pozycja nazwa=\"wartosc_nazwa\" ilosc=\"wartosc_ilosc\" jednostka=\"wartosc_jednostka\" stawka=\"wartosc_stawka\" cena=\"wartosc_cena\" akcja=\"sprzedaz\" />"
                     .Replace("wartosc_nazwa", nazwa)
                     .Replace("wartosc_ilosc", ilosc.ToString().Replace(",", "."))
-                    .Replace("wartosc_jednostka", jm.ToString())
+                    .Replace("wartosc_jednostka", jm)
                     .Replace("wartosc_stawka", stawka)
                     .Replace("wartosc_cena", cena.ToString().Replace(",", "."));
             }
@@ -515,11 +515,11 @@ namespace novitus
             }
             catch (Exception x)
             {
-                laWynik.Text += "Błąd połączenia\r\n" + x.Message.ToString();
+                laWynik.Text += "Błąd połączenia\r\n" + x.Message;
                 this.Refresh();
                 this.WindowState = FormWindowState.Normal;
                 tabControl1.SelectedIndex = 0;
-                MessageBox.Show("Błąd połączenia\r\n" + x.Message.ToString());
+                MessageBox.Show("Błąd połączenia\r\n" + x.Message);
                 return false;
             }
         }
@@ -554,7 +554,7 @@ namespace novitus
                     {
                         this.WindowState = FormWindowState.Normal;
                         tabControl1.SelectedIndex = 0;
-                        MessageBox.Show(x.Message.ToString());
+                        MessageBox.Show(x.Message);
                     }
                     Thread.Sleep(200);
                     string received;
@@ -570,7 +570,7 @@ namespace novitus
                     {
                         this.WindowState = FormWindowState.Normal;
                         tabControl1.SelectedIndex = 0;
-                        MessageBox.Show(x.Message.ToString());
+                        MessageBox.Show(x.Message);
                         received = "";
                     }
                     if (blad_novitus(received) && czy_paragon)
@@ -591,7 +591,7 @@ namespace novitus
             {
                 this.WindowState = FormWindowState.Normal;
                 tabControl1.SelectedIndex = 0;
-                MessageBox.Show(x.Message.ToString());
+                MessageBox.Show(x.Message);
                 return false;
             }
         }
@@ -606,7 +606,7 @@ namespace novitus
             {
                 this.WindowState = FormWindowState.Normal;
                 tabControl1.SelectedIndex = 0;
-                MessageBox.Show(x.Message.ToString());
+                MessageBox.Show(x.Message);
             }
         }
         private bool rozpocznij_polaczenie_tcp(string ip, int port)
@@ -620,11 +620,11 @@ namespace novitus
             }
             catch (Exception x)
             {
-                laWynik.Text += "Błąd połączenia\r\n" + x.Message.ToString();
+                laWynik.Text += "Błąd połączenia\r\n" + x.Message;
                 this.Refresh();
                 this.WindowState = FormWindowState.Normal;
                 tabControl1.SelectedIndex = 0;
-                MessageBox.Show("Błąd połączenia\r\n" + x.Message.ToString());
+                MessageBox.Show("Błąd połączenia\r\n" + x.Message);
                 return false;
             }
         }
@@ -652,7 +652,7 @@ namespace novitus
 
                         this.WindowState = FormWindowState.Normal;
                         tabControl1.SelectedIndex = 0;
-                        MessageBox.Show(x.Message.ToString());
+                        MessageBox.Show(x.Message);
                     }
                     Thread.Sleep(500);
                     string received;
@@ -675,7 +675,7 @@ namespace novitus
                     {
                         this.WindowState = FormWindowState.Normal;
                         tabControl1.SelectedIndex = 0;
-                        MessageBox.Show(x.Message.ToString());
+                        MessageBox.Show(x.Message);
                         received = "";
                     }
                     if (blad_novitus(received) && czy_paragon)
@@ -694,7 +694,7 @@ namespace novitus
             {
                 this.WindowState = FormWindowState.Normal;
                 tabControl1.SelectedIndex = 0;
-                MessageBox.Show(x.Message.ToString());
+                MessageBox.Show(x.Message);
                 return false;
             }
         }
@@ -711,7 +711,7 @@ namespace novitus
             {
                 this.WindowState = FormWindowState.Normal;
                 tabControl1.SelectedIndex = 0;
-                MessageBox.Show(x.Message.ToString());
+                MessageBox.Show(x.Message);
             }
         }
         #endregion
@@ -785,7 +785,7 @@ namespace novitus
                 this.Refresh();
                 if (cbRodzaj.Text == "Połączenie przez COM/USB")
                 {
-                    if (rozpocznij_polaczenie_com(Convert.ToInt32(textComIP.Text.ToString())))
+                    if (rozpocznij_polaczenie_com(Convert.ToInt32(textComIP.Text)))
                     {
                         bool output = wyslij_polecenie_com(komenda, true, true);
                         laWynik.Text += "Wynik:" + output.ToString() + " \r\n";
@@ -800,11 +800,11 @@ namespace novitus
                             {
                                 using (SqlConnection connection = new SqlConnection(connectstring))
                                 {
-                                string sqlbub = " update nex_wyp_dokumenty set dok_DF = 1 where dok_id= @id";
-                                SqlCommand insertbub = new SqlCommand(sqlbub, connection);
-                                insertbub.Parameters.AddWithValue("@id", id);
+                                string sqlFiskalizacja = " update nex_wyp_dokumenty set dok_DF = 1 where dok_id= @id";
+                                SqlCommand aktualizacja = new SqlCommand(sqlFiskalizacja, connection);
+                                aktualizacja.Parameters.AddWithValue("@id", id);
                                 connection.Open();
-                                insertbub.ExecuteNonQuery();
+                                aktualizacja.ExecuteNonQuery();
                                 connection.Close();
                                 }
                                 this.Close();
@@ -834,11 +834,11 @@ namespace novitus
                             {
                                 using (SqlConnection connection = new SqlConnection(connectstring))
                                 {
-                                string sqlbub = " update nex_wyp_dokumenty set dok_DF = 1 where dok_id= @id";
-                                SqlCommand insertbub = new SqlCommand(sqlbub, connection);
-                                insertbub.Parameters.AddWithValue("@id", id);
+                                string sqlFiskalizacja = " update nex_wyp_dokumenty set dok_DF = 1 where dok_id= @id";
+                                SqlCommand aktualizacja = new SqlCommand(sqlFiskalizacja, connection);
+                                aktualizacja.Parameters.AddWithValue("@id", id);
                                 connection.Open();
-                                insertbub.ExecuteNonQuery();
+                                aktualizacja.ExecuteNonQuery();
                                 connection.Close();
                                 }
                                 this.Close();
@@ -864,7 +864,7 @@ namespace novitus
                 this.Refresh();
                 this.WindowState = FormWindowState.Normal;
                 tabControl1.SelectedIndex = 0;
-                MessageBox.Show("Błąd e1: " + x.Message.ToString());
+                MessageBox.Show("Błąd e1: " + x.Message);
             }
         }
         private void btZapisz_Click(object sender, EventArgs e)
@@ -913,7 +913,7 @@ namespace novitus
         {
             if (cbRodzaj.Text == "Połączenie przez COM/USB")
             {
-                if (rozpocznij_polaczenie_com(Convert.ToInt32(textComIP.Text.ToString())))
+                if (rozpocznij_polaczenie_com(Convert.ToInt32(textComIP.Text)))
                 {
                     string komenda = "<pakiet><raport typ=\"dobowy\" data=\"wartosc_data\"></raport></pakiet>";
                     // Over serial the report is sent with the receipt flag off, so an error
