@@ -24,7 +24,7 @@ namespace Tests
                 try { plugins = new PluginArgument(args); } catch (Exception) { }
                 if (plugins == null)
                 {
-                    Console.Write(PluginArgument.GetArgumenHelpString());
+                    Console.Write(PluginArgument.GetArgumentHelpString());
                     return output.ToString();
                 }
                 Console.Write("Program został uruchomiony!\n\n");

@@ -85,7 +85,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Admin
         /// Pomoc co do parametrów uruchomieniowych
         /// </summary>
         /// <returns>Informacja w postaci stringa</returns>
-        public static string GetArgumenHelpString()
+        public static string GetArgumentHelpString()
         {
             // Each option here is a fresh instance, so its help uses default texts. The entries
             // are numbered from 1.
@@ -95,7 +95,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Admin
             var i = 1;
             foreach (var usage in usageInfo)
             {
-                message += i + ". " + GetArgumenHelpString(usage);
+                message += i + ". " + GetArgumentHelpString(usage);
                 i++;
             }
 
@@ -108,23 +108,22 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Admin
         /// <param name="argumentOption">Klasa z danej opcji programu</param>
         /// <param name="defaultValue">Czy używać defaultowego informowania</param>
         /// <returns>Informacja w postaci stringa</returns>
-        public static string GetArgumenHelpString(IArgumentOption argumentOption, bool defaultValue = true)
+        public static string GetArgumentHelpString(IArgumentOption argumentOption, bool defaultValue = true)
         {
-            var argOption = argumentOption;
             var message = string.Empty;
             var example = string.Empty;
 
             // The parameter and example sections are omitted when the option returns null or empty
             // text for them.
-            if (!string.IsNullOrEmpty(argOption.GetArgumentHelpString(defaultValue)))
-                message = "- Dodatkowe parametry opcji: " + argOption.GetArgumentHelpString(defaultValue) + "\n\n";
+            if (!string.IsNullOrEmpty(argumentOption.GetArgumentHelpString(defaultValue)))
+                message = "- Dodatkowe parametry opcji: " + argumentOption.GetArgumentHelpString(defaultValue) + "\n\n";
 
-            if (!string.IsNullOrEmpty(argOption.GetArgumentHelpUsageExample(defaultValue)))
-                example = "- Przykład zastosowania opcji: " + __GetArgumentUsage(argOption.Name) + " " + argOption.GetArgumentHelpUsageExample(defaultValue) + "\n\n";
+            if (!string.IsNullOrEmpty(argumentOption.GetArgumentHelpUsageExample(defaultValue)))
+                example = "- Przykład zastosowania opcji: " + __GetArgumentUsage(argumentOption.Name) + " " + argumentOption.GetArgumentHelpUsageExample(defaultValue) + "\n\n";
 
             // The heading is the option argument itself, e.g. "o=run", followed by the description
             // between asterisks.
-            return __ToArgument(argOption.Name) + "\n\n*** " + argOption.GetDescription(defaultValue) + " *** \n\n" + message + example;
+            return __ToArgument(argumentOption.Name) + "\n\n*** " + argumentOption.GetDescription(defaultValue) + " *** \n\n" + message + example;
         }
 
         #region metody prywatne
@@ -162,13 +161,12 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Admin
             // Names are matched exactly and case-sensitively, and the first match wins. The chosen
             // instance is kept, so the state that Run sets is still visible later when errors are
             // displayed.
-            var agrumentOptions = __GetAvailableOptions();
-            var userAllowedOption = string.Empty;
-            foreach (var agrumentOption in agrumentOptions)
+            var argumentOptions = __GetAvailableOptions();
+            foreach (var argumentOption in argumentOptions)
             {
-                if (agrumentOption.Name != arg.Value) continue;
+                if (argumentOption.Name != arg.Value) continue;
 
-                __RunningOption = agrumentOption;
+                __RunningOption = argumentOption;
                 break;
             }
 

@@ -50,7 +50,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Admin
 
             if (plugins == null)
             {
-                Console.Write(PluginArgument.GetArgumenHelpString());
+                Console.Write(PluginArgument.GetArgumentHelpString());
                 return;
             }
 
@@ -89,11 +89,11 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Admin
             Console.WriteLine();
             Console.WriteLine(exception.StackTrace);
             Console.WriteLine();
-            Console.Write(PluginArgument.GetArgumenHelpString());
+            Console.Write(PluginArgument.GetArgumentHelpString());
 
             Console.WriteLine("--- AKTUALNE WYWOŁANIE WTYCZKI ---");
             Console.WriteLine();
-            Console.Write(PluginArgument.GetArgumenHelpString(argumentOption, false));
+            Console.Write(PluginArgument.GetArgumentHelpString(argumentOption, false));
             Console.WriteLine();
         }
 

@@ -124,7 +124,7 @@ namespace Studio.Projects.ALBEVO.Cacadu.Plugin.Admin.ArgumentOption
 
             // The two leading entries are not counted. For example, 5 entries leave 3 for the
             // mode, which fails if the mode requires 4.
-            if (additionalParams.Length - 2 < (long)__RequestedPlugin.ExecuterMode.MinimalAdditionalArgsCount)
+            if (additionalParams.Length - 2 < __RequestedPlugin.ExecuterMode.MinimalAdditionalArgsCount)
                 throw new ArgumentException("Przekazano zbyt małą liczbę wymagalnych przez tryb wtyczki argumentów (wymagana liczba: " + __RequestedPlugin.ExecuterMode.MinimalAdditionalArgsCount + ")");
 
             //tutaj powinien usunąc poczatkowe parametry (nazwa plikiu, nazwa trybu), bo one w niczym mu już nie pomogą - są teraz niepotrzebne!
