@@ -16,18 +16,12 @@ namespace pl.pelromex.PosnetThermalLibrary
         {
             // The cX strings are fixed here from the current byte values. Changing the public
             // static bytes later does not update them.
-            char pCAN = Convert.ToChar(CAN);
-            cCAN = pCAN.ToString();
-            char pESC = Convert.ToChar(ESC);
-            cESC = pESC.ToString();
-            char pP = Convert.ToChar(P);
-            cP = pP.ToString();
-            char pCR = Convert.ToChar(CR);
-            cCR = pCR.ToString();
-            char pNB = Convert.ToChar(UKOSNIK);
-            cUKOSNIK = pNB.ToString();
-            char pENQ = Convert.ToChar(ENQ);
-            cENQ = pENQ.ToString();
+            cCAN = Convert.ToChar(CAN).ToString();
+            cESC = Convert.ToChar(ESC).ToString();
+            cP = Convert.ToChar(P).ToString();
+            cCR = Convert.ToChar(CR).ToString();
+            cUKOSNIK = Convert.ToChar(UKOSNIK).ToString();
+            cENQ = Convert.ToChar(ENQ).ToString();
             cDLE = Convert.ToChar(DLE).ToString();
         }
         //*******************************************
@@ -132,13 +126,13 @@ namespace pl.pelromex.PosnetThermalLibrary
         //*******************************************
         // Tryb pracy drukarki i metoda płatności
         public int modeOfFiscal = 0;
-        public byte formaPlatnosciAktualnegoParagonu = 0;
+        public byte formaPlatnosciAktualnegoParagonu = payment_cash;
 
         //*******************************************
         // standardy kodowania
         KodowanieZnakow standard = KodowanieZnakow.std_Mazovia;
         private string _tempStatus = "";
-        private bool dmo;
+        private bool wersjaDemo;
         //********************************************
         public double wartoscParagonu = 0.0;
         //********************************************
@@ -341,7 +335,7 @@ namespace pl.pelromex.PosnetThermalLibrary
         {
             // In demo mode every name is replaced, and only the first position is allowed. Later
             // calls return without sending anything.
-            if (dmo)
+            if (wersjaDemo)
             {
                 nazwa = "WERSJA DEMO!!!";
                 if (nrPozycjiParagonu > 1)
@@ -418,7 +412,7 @@ namespace pl.pelromex.PosnetThermalLibrary
         /// </summary>
         public void sprzedajTowarInnova(int nrPozycji, string nazwa, string jm, double ilosc, string stawka, double cena, double rabatProcent)
         {
-            if (dmo)
+            if (wersjaDemo)
             {
                 nazwa = "WERSJA DEMO!!!";
                 if (nrPozycjiParagonu > 1)
@@ -484,7 +478,7 @@ namespace pl.pelromex.PosnetThermalLibrary
         /// </summary>
         public void sprzedajTowarBezRabatu(int nrPozycji, string nazwa, double ilosc, string stawka, double cena)
         {
-            if (dmo)
+            if (wersjaDemo)
             {
                 nazwa = "WERSJA DEMO!!!";
                 if (nrPozycjiParagonu > 1)
@@ -665,10 +659,10 @@ namespace pl.pelromex.PosnetThermalLibrary
 
             // Flags must be exactly 1 to add an amount. Any other value leaves "/0", but the raw
             // flag is still written into the parameter list.
-            if (jestGotowka == 1) walutaGotowka = "/" + kropka(wartoscParagonu, 2);
-            if (jestKarta == 1) walutaKarta = "/" + kropka(wartoscParagonu, 2);
-            if (jestCzek == 1) walutaCzek = "/" + kropka(wartoscParagonu, 2);
-            if (jestBon == 1) walutaBon = "/" + kropka(wartoscParagonu, 2);
+            if (jestGotowka == jestWplataGotokowa) walutaGotowka = "/" + kropka(wartoscParagonu, 2);
+            if (jestKarta == jestZaplataKarta) walutaKarta = "/" + kropka(wartoscParagonu, 2);
+            if (jestCzek == jestZaplataCzekiem) walutaCzek = "/" + kropka(wartoscParagonu, 2);
+            if (jestBon == jestZaplataBonem) walutaBon = "/" + kropka(wartoscParagonu, 2);
 
             komenda = cESC + cP + "2;0;0;" + typRabatuNiezaleznego + ";" + jestGotowka.ToString() + ";" + jestKarta.ToString() +
                 ";" + jestCzek.ToString() + ";" + jestBon.ToString() + ";0;0;0$x" + kodKasyIKasjera + cCR + "#" + nrSystemowy + cCR + numerKartyKlienta + cCR + cCR + cCR +
@@ -786,11 +780,10 @@ namespace pl.pelromex.PosnetThermalLibrary
         /// </returns>
         public byte odczytajDle()
         {
-            string sDLE = cDLE;
             dle_PrzekroczonyCzasOdczytu = false;
             //wysyłam komendę DLE
-            if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | wysyłam DLE ---> " + sDLE);
-            wyslijSekwencjeCzysta(sDLE);
+            if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | wysyłam DLE ---> " + cDLE);
+            wyslijSekwencjeCzysta(cDLE);
 
             System.Threading.Thread.Sleep(timeOutDLE);
 
@@ -869,10 +862,9 @@ namespace pl.pelromex.PosnetThermalLibrary
         public void odczytajStatusEnq()
         {
             enq_timeOut = false;
-            string sENQ = cENQ;
             byte bufor = 0;
-            if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | sending ENQ           ---> " + sENQ);
-            wyslijSekwencjeCzysta(sENQ);
+            if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | sending ENQ           ---> " + cENQ);
+            wyslijSekwencjeCzysta(cENQ);
 
             bool timeOut = false;
 
@@ -944,9 +936,8 @@ namespace pl.pelromex.PosnetThermalLibrary
         /// </summary>
         public void wyslijCAN()
         {
-            string sCAN = cCAN;
-            if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | wysyłam CAN ---> " + sCAN);
-            wyslijSekwencjeCzysta(sCAN);
+            if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | wysyłam CAN ---> " + cCAN);
+            wyslijSekwencjeCzysta(cCAN);
         }
         
         /// <summary>
@@ -1138,7 +1129,6 @@ namespace pl.pelromex.PosnetThermalLibrary
             wyslijSekwencjeZZakonczeniem(komenda);
             if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | STS LBDOCNO  ---> " + komenda);
             System.Threading.Thread.Sleep(timeOutDLE);
-            int byteCountToRead = sp.ReadBufferSize;
             string _status = sp.ReadExisting();
             int start;
             int koniec;
@@ -1193,13 +1183,13 @@ namespace pl.pelromex.PosnetThermalLibrary
         /// </summary>
         public string sumaKontrolna(string sekwencja)
         {
-            byte adlerf = 0xff;
+            byte suma = 0xff;
             byte[] bufr = new byte[1];
             byte[] buf2 = kodowanieDrukarki.GetBytes(sekwencja);
             // Windows-1250 encodes one byte per character, so the string's length bounds the bytes.
             for (int i = 2; i < sekwencja.Length; i++)
-                adlerf = adlerf = (byte)(adlerf ^ buf2[i]);
-            bufr[0] = adlerf;
+                suma = (byte)(suma ^ buf2[i]);
+            bufr[0] = suma;
             // BitConverter returns two uppercase hex digits for one byte, for example 0x05 gives
             // "05". The printer reads this as the checksum text.
             return BitConverter.ToString(bufr);
@@ -1225,14 +1215,10 @@ namespace pl.pelromex.PosnetThermalLibrary
         /// <param name="sekwencja">Sekwencja ze standardem kodowania</param>
         private void wyslijSekwencjeZZakonczeniem(string sekwencja)
         {
-            string sSuma;
-            string s = "";
-            string resultSekwencja = "";
-            resultSekwencja = sekwencja;
-            sSuma = sumaKontrolna(resultSekwencja);
+            string sSuma = sumaKontrolna(sekwencja);
             // The frame is the body, then the two-character checksum, then ESC and backslash.
             // WriteLine then adds the port's NewLine after the terminator.
-            s = resultSekwencja + sSuma + System.Convert.ToChar(ESC) + System.Convert.ToChar(UKOSNIK);
+            string s = sekwencja + sSuma + System.Convert.ToChar(ESC) + System.Convert.ToChar(UKOSNIK);
             sp.WriteLine(s);
             if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | wyslijSekwencjeZZakonczeniem ---> " + s.Replace(cESC, "[ESC]").Replace(cDLE, "[DLE]").Replace(cCR, "[CR]"));
         }
@@ -1243,9 +1229,7 @@ namespace pl.pelromex.PosnetThermalLibrary
         /// <param name="sekwencja"></param>
         private void wyslijSekwencjeZZakonczeniemMazovia(string sekwencja)
         {
-            string s = sekwencja;
-
-            byte[] buffer = kodowanieDrukarki.GetBytes(s);
+            byte[] buffer = kodowanieDrukarki.GetBytes(sekwencja);
             for (int i = 0; i < buffer.Length; i++)
             {
                 // Maps single bytes from the Windows-1250 code page to the byte values this
@@ -1318,19 +1302,17 @@ namespace pl.pelromex.PosnetThermalLibrary
             // Same XOR checksum as sumaKontrolna: start at 0xFF, skip the first two bytes (ESC and
             // 'P') and fold in every other byte. It runs over the converted bytes, so the sum
             // matches what actually goes out on the wire.
-            byte adlerf = 255;
+            byte suma = 255;
             for (int k = 2; k < buffer.Length; k++)
-                adlerf = adlerf = (byte)(adlerf ^ buffer[k]);
-
-            byte[] bufr = new byte[2];
+                suma = (byte)(suma ^ buffer[k]);
 
             // "X" formatting gives one hex digit for values below 0x10 and two otherwise, so the
             // result is 1 or 2 ASCII bytes. For example, 0x5 gives "5" and 0x5D gives "5D".
-            bufr = Encoding.Default.GetBytes(adlerf.ToString("X"));
+            byte[] bufr = Encoding.Default.GetBytes(suma.ToString("X"));
 
-            if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | bSuma.    ---> " + adlerf.ToString("X"));
-            // Four extra bytes at the end: two checksum characters, then ESC (27) and backslash
-            // (92) as the terminator.
+            if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | bSuma.    ---> " + suma.ToString("X"));
+            // Four extra bytes at the end: two checksum characters, then ESC and backslash
+            // (UKOSNIK) as the terminator.
             byte[] buffer2 = new byte[buffer.Length+4];
             int z = 0;
             for (z = 0; z < buffer.Length; z++) //kopiuje listę instrukcji na nową tablicę
@@ -1341,8 +1323,8 @@ namespace pl.pelromex.PosnetThermalLibrary
             {
                 buffer2[z] = bufr[0];
                 buffer2[z+1] = bufr[1];
-                buffer2[z+2] = (byte)27;
-                buffer2[z+3] = (byte)92;
+                buffer2[z+2] = ESC;
+                buffer2[z+3] = UKOSNIK;
             }
             else //jak jest 1 bajtowa suma kontrolna np. 5 dodaję 0 przed wynik, żeby suma wynosiła 05
             {
@@ -1350,10 +1332,10 @@ namespace pl.pelromex.PosnetThermalLibrary
                 // two hex characters. For example, 5 is sent as "05".
                 buffer2[z] = (byte)48;
                 buffer2[z+1] = bufr[0];
-                buffer2[z+2] = (byte)27;
-                buffer2[z+3] = (byte)92;
+                buffer2[z+2] = ESC;
+                buffer2[z+3] = UKOSNIK;
             }
-            if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | wyslijSekwencjeZZakonczeniemMazovia ---> " + Encoding.Default.GetString(buffer2).ToString().Replace(cESC, "[ESC]").Replace(cDLE, "[DLE]").Replace(cCR, "[CR]"));
+            if (logIntoFile) log.zapiszDoLogu(DateTime.Now + " | wyslijSekwencjeZZakonczeniemMazovia ---> " + Encoding.Default.GetString(buffer2).Replace(cESC, "[ESC]").Replace(cDLE, "[DLE]").Replace(cCR, "[CR]"));
             sp.Write(buffer2,0, buffer2.Length);
         }
         #endregion
