@@ -10,7 +10,7 @@ namespace MivoTia
     /// <summary>
     /// Entry point for decoding. It holds the trim settings that are passed to each
     /// RegistrationCard it creates. Every DecodeData call builds a new card and overwrites the last
-    /// one kept in registartionCard.
+    /// one kept in registrationCard.
     /// </summary>
     public class RegistrationCardDecoder
     {
@@ -24,7 +24,7 @@ namespace MivoTia
         private int leftBitClippedCount = LEFT_BIT_CLIPPED_COUNT;
         private int rightBitClippedCount = RIGHT_BIT_CLIPPED_COUNT;
 
-        private RegistrationCard registartionCard;
+        private RegistrationCard registrationCard;
 
         public RegistrationCardDecoder() { }
 
@@ -36,8 +36,8 @@ namespace MivoTia
         /// </summary>
         public RegistrationCard DecodeData(byte[] scan_data)
         {
-            registartionCard = new RegistrationCard(scan_data, getLeftBitClippedCount(), getRightBitClippedCount());
-            return registartionCard;
+            registrationCard = new RegistrationCard(scan_data, getLeftBitClippedCount(), getRightBitClippedCount());
+            return registrationCard;
         }
 
         public int getLeftBitClippedCount()
@@ -304,7 +304,7 @@ namespace MivoTia
                 // clips 5 and 0 gives 115 bytes. If the clips add up to more than the scan length,
                 // the size is negative and the constructor throws OverflowException. The catch
                 // below turns that into the critical error message.
-                byte[] bs_arr_Right_Clear = new byte[scan_data.Length - getLeftBitClippedCount() - getRightBitClippedCount()];
+                byte[] clippedScanData = new byte[scan_data.Length - getLeftBitClippedCount() - getRightBitClippedCount()];
 
                 // Copies bytes [left, Length - right) into the trimmed array starting at index 0.
                 // With left = 5, scan_data[5] lands at index 0. When the clips exactly equal the
@@ -313,7 +313,7 @@ namespace MivoTia
                 {
                     // The target array is freshly allocated and zero-filled, so adding into it
                     // gives the same result as a plain copy. Each index is written exactly once.
-                    bs_arr_Right_Clear[i - getLeftBitClippedCount()] += scan_data[i];
+                    clippedScanData[i - getLeftBitClippedCount()] += scan_data[i];
                 }
 
                 // Native call through P/Invoke. The trimmed bytes are marshalled as a byte array,
@@ -321,7 +321,7 @@ namespace MivoTia
                 // throws here; DllNotFoundException and EntryPointNotFoundException are both
                 // Exceptions. So does any error the marshaller raises. All of these end in the
                 // catch below.
-                retStrFromDll = AZTECDeCode(bs_arr_Right_Clear);
+                retStrFromDll = AZTECDeCode(clippedScanData);
                 // If the DLL returns null, empty or malformed text, LoadXml throws. Because
                 // XmlResolver was set to null in the constructor, any DTD or external entities in
                 // the returned XML are never fetched.
@@ -338,8 +338,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_Error = xmlNodeList[0].InnerText;
-                    setField_Error(field_Error);
+                    setField_Error(xmlNodeList[0].InnerText);
                 }
 
                 // ret can only go from true to false. Each later step ANDs in another presence
@@ -351,8 +350,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_ErrorName = xmlNodeList[0].InnerText;
-                    setField_ErrorName(field_ErrorName);
+                    setField_ErrorName(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -362,8 +360,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_NumerDr = xmlNodeList[0].InnerText;
-                    setField_NumerDr(field_NumerDr);
+                    setField_NumerDr(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -373,8 +370,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_RodzajPojazdu = xmlNodeList[0].InnerText;
-                    setField_RodzajPojazdu(field_RodzajPojazdu);
+                    setField_RodzajPojazdu(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -384,8 +380,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_Przeznaczenie = xmlNodeList[0].InnerText;
-                    setField_Przeznaczenie(field_Przeznaczenie);
+                    setField_Przeznaczenie(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -395,8 +390,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_RokProdukcji = xmlNodeList[0].InnerText;
-                    setField_RokProdukcji(field_RokProdukcji);
+                    setField_RokProdukcji(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -406,8 +400,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_DopuszczalnaLadownosc = xmlNodeList[0].InnerText;
-                    setField_DopuszczalnaLadownosc(field_DopuszczalnaLadownosc);
+                    setField_DopuszczalnaLadownosc(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -417,8 +410,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_DopuszczalnyNaciskNaOs = xmlNodeList[0].InnerText;
-                    setField_DopuszczalnyNaciskNaOs(field_DopuszczalnyNaciskNaOs);
+                    setField_DopuszczalnyNaciskNaOs(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -428,8 +420,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_NumerKartyPojazdu = xmlNodeList[0].InnerText;
-                    setField_NumerKartyPojazdu(field_NumerKartyPojazdu);
+                    setField_NumerKartyPojazdu(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -441,8 +432,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_C11 = xmlNodeList[0].InnerText;
-                    setField_C11(field_C11);
+                    setField_C11(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -452,8 +442,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_C12 = xmlNodeList[0].InnerText;
-                    setField_C12(field_C12);
+                    setField_C12(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -463,8 +452,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_C13 = xmlNodeList[0].InnerText;
-                    setField_C13(field_C13);
+                    setField_C13(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -474,8 +462,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_C21 = xmlNodeList[0].InnerText;
-                    setField_C21(field_C21);
+                    setField_C21(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -485,8 +472,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_C22 = xmlNodeList[0].InnerText;
-                    setField_C22(field_C22);
+                    setField_C22(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -496,8 +482,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_C23 = xmlNodeList[0].InnerText;
-                    setField_C23(field_C23);
+                    setField_C23(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -507,8 +492,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_F1 = xmlNodeList[0].InnerText;
-                    setField_F1(field_F1);
+                    setField_F1(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -518,8 +502,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_F2 = xmlNodeList[0].InnerText;
-                    setField_F2(field_F2);
+                    setField_F2(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -529,8 +512,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_F3 = xmlNodeList[0].InnerText;
-                    setField_F3(field_F3);
+                    setField_F3(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -540,8 +522,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_G = xmlNodeList[0].InnerText;
-                    setField_G(field_G);
+                    setField_G(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -551,8 +532,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_J = xmlNodeList[0].InnerText;
-                    setField_J(field_J);
+                    setField_J(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -562,8 +542,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_K = xmlNodeList[0].InnerText;
-                    setField_K(field_K);
+                    setField_K(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -573,8 +552,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_L = xmlNodeList[0].InnerText;
-                    setField_L(field_L);
+                    setField_L(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -584,8 +562,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_O1 = xmlNodeList[0].InnerText;
-                    setField_O1(field_O1);
+                    setField_O1(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -595,8 +572,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_O2 = xmlNodeList[0].InnerText;
-                    setField_O2(field_O2);
+                    setField_O2(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -606,8 +582,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_P1 = xmlNodeList[0].InnerText;
-                    setField_P1(field_P1);
+                    setField_P1(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -617,8 +592,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_P2 = xmlNodeList[0].InnerText;
-                    setField_P2(field_P2);
+                    setField_P2(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -628,8 +602,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_P3 = xmlNodeList[0].InnerText;
-                    setField_P3(field_P3);
+                    setField_P3(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -639,8 +612,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_Q = xmlNodeList[0].InnerText;
-                    setField_Q(field_Q);
+                    setField_Q(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -650,8 +622,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_S1 = xmlNodeList[0].InnerText;
-                    setField_S1(field_S1);
+                    setField_S1(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -661,8 +632,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_S2 = xmlNodeList[0].InnerText;
-                    setField_S2(field_S2);
+                    setField_S2(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -672,8 +642,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_OrganWydajacy1 = xmlNodeList[0].InnerText;
-                    setField_OrganWydajacy1(field_OrganWydajacy1);
+                    setField_OrganWydajacy1(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -683,8 +652,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_OrganWydajacy2 = xmlNodeList[0].InnerText;
-                    setField_OrganWydajacy2(field_OrganWydajacy2);
+                    setField_OrganWydajacy2(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -694,8 +662,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_OrganWydajacy3 = xmlNodeList[0].InnerText;
-                    setField_OrganWydajacy3(field_OrganWydajacy3);
+                    setField_OrganWydajacy3(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -705,8 +672,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_OrganWydajacy4 = xmlNodeList[0].InnerText;
-                    setField_OrganWydajacy4(field_OrganWydajacy4);
+                    setField_OrganWydajacy4(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -716,8 +682,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_A = xmlNodeList[0].InnerText;
-                    setField_A(field_A);
+                    setField_A(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -727,8 +692,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_D1 = xmlNodeList[0].InnerText;
-                    setField_D1(field_D1);
+                    setField_D1(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -738,8 +702,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_D2 = xmlNodeList[0].InnerText;
-                    setField_D2(field_D2);
+                    setField_D2(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -749,8 +712,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_D3 = xmlNodeList[0].InnerText;
-                    setField_D3(field_D3);
+                    setField_D3(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -760,8 +722,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_D4 = xmlNodeList[0].InnerText;
-                    setField_D4(field_D4);
+                    setField_D4(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -771,8 +732,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_D5 = xmlNodeList[0].InnerText;
-                    setField_D5(field_D5);
+                    setField_D5(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -782,8 +742,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_E = xmlNodeList[0].InnerText;
-                    setField_E(field_E);
+                    setField_E(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -793,8 +752,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_B = xmlNodeList[0].InnerText;
-                    setField_B(field_B);
+                    setField_B(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -804,8 +762,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_I = xmlNodeList[0].InnerText;
-                    setField_I(field_I);
+                    setField_I(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -815,8 +772,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_H = xmlNodeList[0].InnerText;
-                    setField_H(field_H);
+                    setField_H(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -826,8 +782,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_Identyfikator_ITS = xmlNodeList[0].InnerText;
-                    setField_Identyfikator_ITS(field_Identyfikator_ITS);
+                    setField_Identyfikator_ITS(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -837,8 +792,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_Rodzaj_pojazdu_kod_ITS = xmlNodeList[0].InnerText;
-                    setField_Rodzaj_pojazdu_kod_ITS(field_Rodzaj_pojazdu_kod_ITS);
+                    setField_Rodzaj_pojazdu_kod_ITS(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -848,8 +802,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_Podrodzaj_pojazdu_kod_ITS = xmlNodeList[0].InnerText;
-                    setField_Podrodzaj_pojazdu_kod_ITS(field_Podrodzaj_pojazdu_kod_ITS);
+                    setField_Podrodzaj_pojazdu_kod_ITS(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -859,8 +812,7 @@ namespace MivoTia
                 retTemp = xmlNodeList.Count > 0;
                 if (retTemp)
                 {
-                    String field_Przeznaczenie_pojazdu_kod_ITS = xmlNodeList[0].InnerText;
-                    setField_Przeznaczenie_pojazdu_kod_ITS(field_Przeznaczenie_pojazdu_kod_ITS);
+                    setField_Przeznaczenie_pojazdu_kod_ITS(xmlNodeList[0].InnerText);
                 }
 
                 ret = (ret & retTemp);
@@ -871,7 +823,7 @@ namespace MivoTia
                 // value outside the Int32 range throws OverflowException. Both fall through to the
                 // critical catch.
                 int numberError = Convert.ToInt32(getField_Error());
-                retTemp = (numberError == 0 ? true : false);
+                retTemp = numberError == 0;
 
                 ret = (ret & retTemp);
 
