@@ -119,25 +119,23 @@ namespace Studio.DateTimeManipulation
             if (setting.FriendlyDateTime == false)
                 return text;
 
-            DateTime runnintTime = DateTime.Now;
-            DateTime runningDay = new DateTime(runnintTime.Year, runnintTime.Month, runnintTime.Day, 23, 59, 59, 999, runnintTime.Kind);
+            DateTime runningTime = DateTime.Now;
+            DateTime runningDay = new DateTime(runningTime.Year, runningTime.Month, runningTime.Day, 23, 59, 59, 999, runningTime.Kind);
 
-            DateTime fieldDateTime = dateTime;
-
-            TimeSpan day = runningDay.Subtract(fieldDateTime);
+            TimeSpan day = runningDay.Subtract(dateTime);
             double days = day.TotalDays;
 
             string returned = string.Empty;
             if (days < -1 && days >= -2 && setting.UseDayAfterTomorrowText)
-                returned = setting.DayAfterTomorrowText + (setting.UseDateTime ? fieldDateTime.ToShortTimeString() : string.Empty);
+                returned = setting.DayAfterTomorrowText + (setting.UseDateTime ? dateTime.ToShortTimeString() : string.Empty);
             else if (days < 0 && days >= -1 && setting.UseTomorrowText)
-                returned = setting.TomorrowText + (setting.UseDateTime ? fieldDateTime.ToShortTimeString() : string.Empty);
+                returned = setting.TomorrowText + (setting.UseDateTime ? dateTime.ToShortTimeString() : string.Empty);
             else if (days >= 0 && days <= 1 && setting.UseTodayText)
-                returned = setting.TodayText + (setting.UseDateTime ? fieldDateTime.ToShortTimeString() : string.Empty);
+                returned = setting.TodayText + (setting.UseDateTime ? dateTime.ToShortTimeString() : string.Empty);
             else if (days > 1 && days <= 2 && setting.UseYesterdayText)
-                returned = setting.YesterdayText + (setting.UseDateTime ? fieldDateTime.ToShortTimeString() : string.Empty);
+                returned = setting.YesterdayText + (setting.UseDateTime ? dateTime.ToShortTimeString() : string.Empty);
             else if (days > 2 && days <= 3 && setting.UseDayBeforeYesterdayText)
-                returned = setting.DayBeforeYesterdayText + (setting.UseDateTime ? fieldDateTime.ToShortTimeString() : string.Empty);
+                returned = setting.DayBeforeYesterdayText + (setting.UseDateTime ? dateTime.ToShortTimeString() : string.Empty);
             else
                 returned = text;
 

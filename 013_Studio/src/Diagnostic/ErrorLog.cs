@@ -32,24 +32,23 @@ namespace Studio.Diagnostic
             TextWriter errorLog = null;
             try
             {
-                Exception x = exception;
                 // The true argument opens the file in append mode, so earlier entries are kept.
                 errorLog = new StreamWriter(logPath, true);
                 errorLog.WriteLine();
-                errorLog.WriteLine("-- data: " + DateTime.Now.ToString() + " -- aplikacja: " + applicationName + " -- typ: " + x.GetType().ToString() + " -- url: " + Url + " --");
+                errorLog.WriteLine("-- data: " + DateTime.Now.ToString() + " -- aplikacja: " + applicationName + " -- typ: " + exception.GetType().ToString() + " -- url: " + Url + " --");
                 errorLog.WriteLine();
-                __WriteError(x, errorLog);
-                if (StringManipulation.IsSet(x.InnerException))
+                __WriteError(exception, errorLog);
+                if (StringManipulation.IsSet(exception.InnerException))
                 {
                     errorLog.WriteLine();
                     errorLog.WriteLine("+++ InnerException +++");
-                    __WriteError(x.InnerException, errorLog);
+                    __WriteError(exception.InnerException, errorLog);
                     errorLog.WriteLine();
                     errorLog.WriteLine("++++++");
                 }
                 // GetBaseException returns the innermost exception; with no inner exception it
-                // returns x itself, so x's details are written a second time.
-                Exception baseException = x.GetBaseException();
+                // returns the exception itself, so its details are written a second time.
+                Exception baseException = exception.GetBaseException();
                 if (StringManipulation.IsSet(baseException))
                 {
                     errorLog.WriteLine();
@@ -84,22 +83,20 @@ namespace Studio.Diagnostic
         {
             // Expects an exception that has actually been thrown: StackTrace and TargetSite are
             // null otherwise, and calling ToString on them throws.
-            Exception x = exception;
             string message = "Błąd przechwycony w zdażeniu Application_Error "
                 + "\nBłąd w: " + Url
-                + "\nTreść błędu: " + x.Message.ToString()
-                + "\nZrzut stosu: " + x.StackTrace.ToString()
-                + "\nStrona Docelowa: " + x.TargetSite.ToString();
+                + "\nTreść błędu: " + exception.Message.ToString()
+                + "\nZrzut stosu: " + exception.StackTrace.ToString()
+                + "\nStrona Docelowa: " + exception.TargetSite.ToString();
             // applicationName is used as the event log source name.
             EventLog.WriteEntry(applicationName, message, EventLogEntryType.Error);
         }
 
         private static void __WriteError(Exception exception, TextWriter errorLog)
         {
-            var x = exception;
-            errorLog.Write("Treść błędu: " + x.Message);
+            errorLog.Write("Treść błędu: " + exception.Message);
             errorLog.WriteLine();
-            errorLog.Write("Źródło błędu: " + x.Source);
+            errorLog.Write("Źródło błędu: " + exception.Source);
             errorLog.WriteLine();
             // HttpContext.Current is null outside a request, e.g. on a background thread, so the
             // user agent line is written only when a request is present.
@@ -109,16 +106,16 @@ namespace Studio.Diagnostic
                 errorLog.WriteLine();
             }
             errorLog.WriteLine("### Zrzut stosu ###");
-            errorLog.Write(x.StackTrace);
+            errorLog.Write(exception.StackTrace);
             errorLog.WriteLine();
             errorLog.WriteLine("######");
             errorLog.WriteLine();
-            errorLog.Write("Metoda wywołujaca błąd: " + x.TargetSite.ToString());
-            if (StringManipulation.IsSet(x.Data) && x.Data.Count > 0)
+            errorLog.Write("Metoda wywołujaca błąd: " + exception.TargetSite.ToString());
+            if (StringManipulation.IsSet(exception.Data) && exception.Data.Count > 0)
             {
                 errorLog.WriteLine();
                 errorLog.WriteLine("### Dodatkowe atrybuty");
-                foreach (DictionaryEntry d in x.Data)
+                foreach (DictionaryEntry d in exception.Data)
                 {
                     // Per-entry try, so an entry with a null key or value logs INNER ERROR and the
                     // rest of the entries are still written.

@@ -118,7 +118,7 @@ namespace Studio.Drawing
 
             for (int i = 0; i < height; i++)
             {
-                IntPtr dataFrom = new IntPtr(startOfDataPointer + Convert.ToInt32(i * bmpDataSource.Stride));
+                IntPtr dataFrom = new IntPtr(startOfDataPointer + i * bmpDataSource.Stride);
                 Marshal.Copy(dataFrom, buffer, i * width * pixelSize, width * pixelSize);
             }
         }
@@ -134,7 +134,7 @@ namespace Studio.Drawing
             long startOfDataPointer = bmpDataDest.Scan0.ToInt64();
 
             for (int i = 0; i < imageHeight; i++) {
-                IntPtr dataTo = new IntPtr(startOfDataPointer + Convert.ToInt32(i * bmpDataDest.Stride));
+                IntPtr dataTo = new IntPtr(startOfDataPointer + i * bmpDataDest.Stride);
                 Marshal.Copy(destBuffer, i * imageWidth, dataTo, imageWidth);
             }
         }

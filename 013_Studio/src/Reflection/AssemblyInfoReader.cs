@@ -12,8 +12,7 @@ namespace Studio.Reflection
         public AssemblyInfoReaderResult GetAssemblyInfo(Assembly assembly)
         {
             AssemblyInfoReaderResult result = new AssemblyInfoReaderResult();
-            Assembly thisExe = assembly;
-            System.Object[] attributes = thisExe.GetCustomAttributes(true);
+            System.Object[] attributes = assembly.GetCustomAttributes(true);
             // Attributes are matched by type. Custom attributes of any other type are ignored.
             foreach (System.Attribute attr in attributes) {
                 if (attr is AssemblyFileVersionAttribute) {
@@ -45,7 +44,7 @@ namespace Studio.Reflection
                 }
             }
             // The compiler keeps the assembly version in the assembly's name, not as an attribute.
-            result.Version = thisExe.GetName().Version.ToString();
+            result.Version = assembly.GetName().Version.ToString();
             return result;
         }
 

@@ -15,9 +15,7 @@ namespace Studio.Security.Cryptography
                 System.Text.StringBuilder s = new System.Text.StringBuilder();
                 foreach (byte b in bs)
                     s.Append(b.ToString("x2").ToLower());
-                string password = s.ToString();
-
-                return password;
+                return s.ToString();
             }
 
             return string.Empty;
@@ -36,9 +34,7 @@ namespace Studio.Security.Cryptography
                 {
                     s.Append(b.ToString("x2").ToLower());
                 }
-                string password = s.ToString();
-
-                return password;
+                return s.ToString();
             }
 
             return string.Empty;

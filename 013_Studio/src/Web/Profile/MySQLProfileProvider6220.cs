@@ -38,8 +38,7 @@ namespace Studio.Web.Profile
                 config.Add("mode", MySQLProfileProviderMode.mysql.ToString());
                 this.__mode = MySQLProfileProviderMode.mysql;
             } else {
-                MySQLProfileProviderMode md = MySQLProfileProviderMode.column;
-                this.__mode = (MySQLProfileProviderMode)Enum.Parse(md.GetType(), config["mode"].ToString());
+                this.__mode = (MySQLProfileProviderMode)Enum.Parse(typeof(MySQLProfileProviderMode), config["mode"].ToString());
             }
             if (name == null || name.Length == 0)
                 name = "MySQLProfileProvider";

@@ -42,8 +42,8 @@ namespace Studio.Text.Encoding.ASCII
             } else {
                 throw new ApplicationException("Obsługiwane są tylko obrazki w formacie 8 bit i 24 bit.");
             }
-            int won = SwiftDecoder.Create();
-            if (won != 1)
+            int handle = SwiftDecoder.Create();
+            if (handle != 1)
                 throw new ApplicationException("Nie można utworzyć obiektu biblioteki do dekodowania.");
             // Results arrive through the static callback, so the list is replaced before each
             // decode and gains one byte array per callback call.
@@ -53,23 +53,23 @@ namespace Studio.Text.Encoding.ASCII
             BitmapData imgData = image.LockBits(imgBounds, ImageLockMode.ReadOnly, image.PixelFormat);
             // The decoder gets the raw address of the locked pixels, so the bits must stay locked
             // until decoding ends.
-            SwiftDecoder.Set(won, 1073758212u, imgData.Scan0);
-            SwiftDecoder.Set(won, 1073758213u, imgData.Width);
-            SwiftDecoder.Set(won, 1073758210u, imgData.Stride);
-            SwiftDecoder.Set(won, 1073758209u, imgData.Height);
+            SwiftDecoder.Set(handle, SwiftDecoder.PROP_IMAGE_POINTER, imgData.Scan0);
+            SwiftDecoder.Set(handle, SwiftDecoder.PROP_IMAGE_WIDTH, imgData.Width);
+            SwiftDecoder.Set(handle, SwiftDecoder.PROP_IMAGE_LINE_DELTA, imgData.Stride);
+            SwiftDecoder.Set(handle, SwiftDecoder.PROP_IMAGE_HEIGHT, imgData.Height);
             // ustawienie callback odbioru wyniku
             SwiftDecoder.Callback cbpFunc = new SwiftDecoder.Callback(__DecodeResultCallback);
-            SwiftDecoder.Set(won, 1073754113u, cbpFunc);
-            // ustawienie odbioru wyniku poprzez callback
-            SwiftDecoder.Set(won, 1073811969u, 1);
+            SwiftDecoder.Set(handle, SwiftDecoder.PROP_CALLBACK_RESULT, cbpFunc);
+            // włączenie odczytu kodu Aztec
+            SwiftDecoder.Set(handle, SwiftDecoder.PROP_AZ_ENABLED, SwiftDecoder.CONST_ENABLED);
             // wykonanie dekodowania
-            SwiftDecoder.Decode(won);
+            SwiftDecoder.Decode(handle);
             // The engine holds only the delegate's function pointer, so the delegate is kept alive
             // until decoding is over.
             GC.KeepAlive(cbpFunc);
             // For that reason Destroy and UnlockBits come only after Decode. The library's last
             // error is read afterwards.
-            SwiftDecoder.Destroy(won);
+            SwiftDecoder.Destroy(handle);
             image.UnlockBits(imgData);
             image.Dispose();
             SwiftDecoderError error = this.__GetLastSDError();
@@ -81,10 +81,9 @@ namespace Studio.Text.Encoding.ASCII
         {
             int errID = SwiftDecoder.GetLastError();
             if (errID > 0) {
-                SwiftDecoderError.ErrorList errItem = SwiftDecoderError.ErrorList.ERR_SUCCESS;
                 // Enum.Parse accepts the numeric text even for a code the enum does not name. Only
                 // a positive value is reported as an error.
-                errItem = (SwiftDecoderError.ErrorList)Enum.Parse(errItem.GetType(), errID.ToString());
+                SwiftDecoderError.ErrorList errItem = (SwiftDecoderError.ErrorList)Enum.Parse(typeof(SwiftDecoderError.ErrorList), errID.ToString());
                 if ((int)errItem > 0)
                     return new SwiftDecoderError(errItem);
             }
@@ -96,9 +95,9 @@ namespace Studio.Text.Encoding.ASCII
             int buffLen = 0; // odczyt długości odczytanego ciągu
             // The length is read first so the buffer can be sized exactly before the bytes are
             // copied into it.
-            SwiftDecoder.Get(handle, 1073770500u, out buffLen);
+            SwiftDecoder.Get(handle, SwiftDecoder.PROP_RESULT_LENGTH, out buffLen);
             Byte[] buff = new Byte[buffLen];
-            SwiftDecoder.Get(handle, 2147512327u, buff);  // pobranie odczytanego ciągu
+            SwiftDecoder.Get(handle, SwiftDecoder.PROP_RESULT_STRING, buff);  // pobranie odczytanego ciągu
             // pobieramy kod znakow z tablicy kodu
             __decodeResult.Add(buff);
         }
