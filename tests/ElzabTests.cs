@@ -143,7 +143,7 @@ namespace Tests
                     Assert.StartsWith("Dodawanie pozycji 1, cena i ilość nie może być zero\r\nBłąd wartości CENA", refused.Message);
                     Assert.DoesNotContain("$x", printer.Received);
                     Assert.Contains("ODRZUCONO (błąd 19)", printer.Received);
-                    Assert.Contains("paragon anulowany", printer.Received);
+                    Assert.True(Gui.WaitFor(() => printer.Received.Contains("paragon anulowany")), printer.Received);
 
                     // an error while printing (an empty quantity) cancels the started receipt too
                     File.WriteAllText(printer.Log, "");
@@ -153,7 +153,7 @@ namespace Tests
                     Test(form);
                     Assert.StartsWith("błąd Test_Click: ", error.Message);
                     Assert.Contains("$h", printer.Received);
-                    Assert.Contains("paragon anulowany", printer.Received);
+                    Assert.True(Gui.WaitFor(() => printer.Received.Contains("paragon anulowany")), printer.Received);
                     form.Close();
                 });
         }
